@@ -384,7 +384,7 @@ public static class Scenes
 		var levelInstance = levelInstanceObject.AddComponent<LevelInstance>();
 		levelInstanceObject.AddComponent<LevelData>();
 
-		var cam = Obj("Main Camera", null, 512, 332, -10);
+		var cam = Obj("Main Camera", null, 512, 332, -100);
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>().orthographicSize = 384;
 		var cameraManager = cam.AddComponent<CameraManager>();

@@ -1,4 +1,5 @@
-// Stand-in for Unity's physics types: colliders are axis-aligned boxes in x and y, scaled by their transform.
+// Stand-in for Unity's physics types: colliders are axis-aligned boxes scaled by their transform; bodies move in
+// x and y, and depth only keeps apart what doesn't overlap in z.
 // Queries (Raycast, OverlapSphere) are here; the per-step simulation is in Simulation.cs.
 using System;
 using System.Collections.Generic;
@@ -151,7 +152,7 @@ namespace UnityEngine
 			return all;
 		}
 
-		/// <summary>Every enabled collider whose box comes within the radius of the position (in x and y).</summary>
+		/// <summary>Every enabled collider whose box comes within the radius of the position.</summary>
 		public static Collider[] OverlapSphere(Vector3 position, float radius)
 		{
 			return Colliders().FindAll(c =>
@@ -159,7 +160,8 @@ namespace UnityEngine
 				Bounds b = c.bounds;
 				float dx = Math.Max(Math.Abs(position.x - b.center.x) - b.extents.x, 0);
 				float dy = Math.Max(Math.Abs(position.y - b.center.y) - b.extents.y, 0);
-				return dx * dx + dy * dy <= radius * radius;
+				float dz = Math.Max(Math.Abs(position.z - b.center.z) - b.extents.z, 0);
+				return dx * dx + dy * dy + dz * dz <= radius * radius;
 			}).ToArray();
 		}
 

@@ -36,7 +36,13 @@ namespace UnityEngine
 
 		static float Axis(Vector3 v, int axis) { return axis == 0 ? v.x : v.y; }
 		static Vector3 Unit(int axis, float length) { return axis == 0 ? new Vector3(length, 0, 0) : new Vector3(0, length, 0); }
-		static bool Ignored(Collider a, Collider b) { return a.gameObject == b.gameObject || ignored.Contains(Pair(a, b)); }
+		/// <summary>Colliders apart in depth (a camera's screen buttons and the world) never meet.</summary>
+		static bool Ignored(Collider a, Collider b)
+		{
+			return a.gameObject == b.gameObject || ignored.Contains(Pair(a, b)) || !DepthOverlap(a.bounds, b.bounds);
+		}
+
+		static bool DepthOverlap(Bounds a, Bounds b) { return Math.Abs(a.center.z - b.center.z) < a.extents.z + b.extents.z; }
 
 		static Vector3 Velocity(Collider c)
 		{
@@ -243,7 +249,7 @@ namespace UnityEngine
 				{
 					if (o.isTrigger || o.gameObject == trigger.gameObject) continue;
 					Bounds b = o.bounds;
-					if (Math.Abs(a.center.x - b.center.x) < a.extents.x + b.extents.x && Math.Abs(a.center.y - b.center.y) < a.extents.y + b.extents.y
+					if (Math.Abs(a.center.x - b.center.x) < a.extents.x + b.extents.x && Math.Abs(a.center.y - b.center.y) < a.extents.y + b.extents.y && DepthOverlap(a, b)
 						&& now.Add(Pair(trigger, o)))
 						stays.Add((trigger, o, !triggering.Contains(Pair(trigger, o))));
 				}

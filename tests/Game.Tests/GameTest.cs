@@ -34,6 +34,12 @@ public abstract class GameTest : IDisposable
 	protected static T One<T>() where T : Component { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
 	protected static T[] All<T>() where T : Component { return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 
+	/// <summary>A copy of one of the level prefabs the scene's ObjectInstantier holds.</summary>
+	protected static T Spawn<T>(string prefab, float x, float y) where T : Component
+	{
+		return One<ObjectInstantier>().Instantiate(prefab, new Vector3(x, y, 0), Quaternion.identity).GetComponent<T>();
+	}
+
 	/// <summary>Loads a level (0 to 2) from the menu's game instance, waits out the start pause and the tutorial.</summary>
 	protected static void PlayLevel(int index)
 	{
