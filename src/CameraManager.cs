@@ -235,13 +235,13 @@ public class CameraManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Adds the position to targetX; with no target (-1) this leaves an offset of 1.
+	/// Sets the target to the camera's x plus the distance.
 	/// </summary>
 	internal void Translate (float _distanceX)
 	{
 		state = State.NORMAL;
 
-		targetX += transform.position.x + _distanceX;
+		targetX = transform.position.x + _distanceX;
 	}
 
 	internal void MoveTo (float _targetX)

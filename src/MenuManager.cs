@@ -53,7 +53,7 @@ public class MenuManager : MonoBehaviour
 
         currentMenu.SetActiveRecursively(false);
 		currentMenu = menus[type];
-		// These four menus set up their own contents and activation; every other menu is only
+		// These five menus set up their own contents and activation; every other menu is only
 		// switched on.
 		if(type == MenuType.SelectPack)
 			currentMenu.GetComponent<SelectPack>().activateMenu(true);
@@ -63,6 +63,8 @@ public class MenuManager : MonoBehaviour
 			currentMenu.GetComponent<CreditsMenu>().activateMenu(true);
 		else if(type == MenuType.Settings)
 			currentMenu.GetComponent<SettingsMenu>().activateMenu(true);
+		else if(type == MenuType.Customisation)
+			currentMenu.GetComponent<Customisation>().activateMenu(true);
 		else
 			currentMenu.SetActiveRecursively(true);
 

@@ -24,13 +24,13 @@ public class Trail
 	}
 	
 	/// <summary>
-	/// The list is not cleared, so a second call touches already destroyed objects and new pieces
-	/// pile onto the old list.
+	/// The list is cleared, so the next trail starts afresh with its first piece.
 	/// </summary>
 	public void DestroyTrail ()
 	{
 		foreach (GameObject trailObject in trail) {
 			UnityEngine.Object.Destroy (trailObject);
 		}
+		trail.Clear ();
 	}
 }

@@ -518,7 +518,7 @@ public static class Scenes
 		var go = Sprite(Obj(name, null, -300, 100), sprite, 32, 32);
 		go.tag = "Projectiles";
 		Box(go, 32, 32).enabled = false;
-		Body(go, true);
+		Body(go, true).constraints = RigidbodyConstraints.FreezePositionZ;
 		go.AddComponent<AudioSource>();
 		return go.AddComponent<T>();
 	}

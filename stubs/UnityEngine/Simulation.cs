@@ -179,6 +179,9 @@ namespace UnityEngine
 				}
 				Vector3 v = body.velocity;
 				if (body.useGravity) v += gravity * dt;
+				if ((body.constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
+				if ((body.constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
+				if ((body.constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
 				if (body.drag > 0) v *= Math.Max(0, 1 - body.drag * dt);
 				Transform t = body.transform;
 				List<Collider> own = Solids(body.gameObject);
