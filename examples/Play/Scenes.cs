@@ -328,7 +328,7 @@ public static class Scenes
 		Box(bridge, 64, 12);
 		Body(bridge, true);
 		bridge.AddComponent<HingeJoint>();
-		var piece = Sprite(Obj("Piece", drawBridge.transform, 0, 96), "bridge_piece", 32, 32);
+		var piece = Sprite(Obj("Piece", drawBridge.transform, -90, 40), "bridge_piece", 32, 32);
 		Box(piece, 32, 32);
 		Body(piece, true);
 		piece.AddComponent<DrawBridgePiece>();

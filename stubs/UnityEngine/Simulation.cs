@@ -57,7 +57,7 @@ namespace UnityEngine
 			int other = 1 - axis;
 			if (Math.Abs(Axis(a.center, other) - Axis(b.center, other)) >= Axis(a.extents, other) + Axis(b.extents, other) - skin) return float.MaxValue;
 			float gap = delta > 0 ? Axis(b.min, axis) - Axis(a.max, axis) : Axis(a.min, axis) - Axis(b.max, axis);
-			return gap < -skin ? float.MaxValue : Math.Max(gap, 0);
+			return gap < -skin ? float.MaxValue : gap < skin ? 0 : gap;
 		}
 
 		/// <summary>Moves the object along one axis up to what is in the way; the colliders it stops at go into blockers.</summary>
@@ -169,7 +169,7 @@ namespace UnityEngine
 			HashSet<Rigidbody> held = Held(bodies);
 			float g = gravity.magnitude, restSpeed = Math.Max(2 * g * dt, 1e-3f);
 			var contacts = new HashSet<(long, long)>();
-			var events = new List<(Collider, Collider, Vector3, Vector3, Vector3)>();
+			var events = new List<(Collider, Collider, Vector3, Vector3, Vector3, Vector3)>();
 			foreach (Rigidbody body in bodies)
 			{
 				if (body.destroyed || held.Contains(body))
@@ -195,7 +195,7 @@ namespace UnityEngine
 					else t.position += Unit(axis, delta);
 					if (blockers.Count == 0) continue;
 					Vector3 normal = Unit(axis, -Math.Sign(delta));
-					Vector3 before = v;
+					Vector3 before = v, otherBefore = Velocity(blockers[0]);
 					Rigidbody other = blockers[0].attachedRigidbody;
 					float u1 = Axis(v, axis);
 					if (other != null && !held.Contains(other) && !(blockers[0] is CharacterController))
@@ -212,14 +212,13 @@ namespace UnityEngine
 					foreach (Collider o in blockers)
 						foreach (Collider c in own)
 							if (contacts.Add(Pair(c, o)) && !touching.Contains(Pair(c, o)))
-								events.Add((c, o, normal, Contact(c.bounds, o.bounds, normal), before));
+								events.Add((c, o, normal, Contact(c.bounds, o.bounds, normal), before, o == blockers[0] ? otherBefore : Velocity(o)));
 				}
 				body.velocity = v;
 			}
 			touching = contacts;
-			foreach (var (a, b, normal, point, va) in events)
+			foreach (var (a, b, normal, point, va, vb) in events)
 			{
-				Vector3 vb = Velocity(b);
 				Send(a, b, "OnCollisionEnter", new Collision { gameObject = b.gameObject, collider = b, relativeVelocity = vb - va, contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = a, otherCollider = b } } });
 				Send(b, a, "OnCollisionEnter", new Collision { gameObject = a.gameObject, collider = a, relativeVelocity = va - vb, contacts = new[] { new ContactPoint { point = point, normal = -normal, thisCollider = b, otherCollider = a } } });
 			}

@@ -64,16 +64,19 @@ public class GameTests : GameTest
 	public void ALandedEyeHypnotizesThoseInRangeUntilItExpires()
 	{
 		PlayLevel(0);
-		Peon idler = All<Peon>().Single(p => p.wayPoints.Length == 0);
-		Shoot("Eye", idler.transform.position, 0.45f);
+		Peon walker = All<Peon>().Single(p => p.wayPoints.Length == 2);
+		Shoot("Eye", walker.transform.position + 27 * (int)walker.direction * Vector3.right, 0.45f);
 		Settle();
 		Host.Run(0.1f);
-		Assert.NotNull(GameObject.Find("EyeArea(Clone)"));
-		Assert.Equal(Character.State.HYPNOTIZED, idler.state);
-		Assert.Equal(Character.Direction.LEFT, idler.direction);
-		Host.Run(6);
-		Assert.Null(GameObject.Find("EyeArea(Clone)"));
-		Assert.Equal(Character.State.IDLE, idler.state);
+		Transform eye = GameObject.Find("EyeLanded(Clone)").transform, area = GameObject.Find("EyeArea(Clone)").transform;
+		Assert.Equal(Character.State.HYPNOTIZED, walker.state);
+		Assert.Equal(eye.position.x < walker.transform.position.x, walker.direction == Character.Direction.LEFT);
+		Quaternion turned = area.rotation;
+		Host.Run(1);
+		Assert.NotEqual(turned.z, area.rotation.z);
+		Host.Run(5);
+		Assert.True(area == null);
+		Assert.Equal(Character.State.IDLE, walker.state);
 	}
 
 	[Fact]
@@ -157,5 +160,185 @@ public class GameTests : GameTest
 		Assert.True(peon == null);
 		Assert.True(zombie == null);
 		Assert.Contains("deathDrowningPeon", Do("screen"));
+	}
+
+	[Fact]
+	public void ASkullCutsARopeWhatHungFallsAndALampLeavesAnOilPatch()
+	{
+		PlayLevel(1);
+		GameObject lamp = One<LampOil>().gameObject;
+		Shoot("Skull", new Vector3(900, 300, 0), 0.5f);
+		Host.Run(0.6f);
+		Assert.Null(GameObject.Find("Rope"));
+		Assert.Single(All<CutRope>());
+		Host.Run(2.5f);
+		Assert.Empty(All<CutRope>());
+		Assert.True(lamp == null);
+		OilZone oil = One<OilZone>();
+		Assert.InRange(oil.transform.position.x, 890, 910);
+		Assert.Equal(0, oil.collider.bounds.max.y, 0);
+	}
+
+	[Fact]
+	public void AFireballSetsOilAlightAndTheFireSpreadsToBurnablesAndBurnsPeople()
+	{
+		PlayLevel(1);
+		Lady lady = One<Lady>();
+		GameObject oilPrefab = One<LampOil>().oilZonePrefab;
+		OilZone first = ((GameObject)Object.Instantiate(oilPrefab, new Vector3(760, 0, 0), Quaternion.identity)).GetComponent<OilZone>();
+		OilZone second = ((GameObject)Object.Instantiate(oilPrefab, new Vector3(880, 0, 0), Quaternion.identity)).GetComponent<OilZone>();
+		Do("click BrainButton");
+		Assert.IsType<FireBallProjo>(Launcher.CurrentProjectile);
+		Shoot("Brain", new Vector3(760, 16, 0), 0.8f);
+		Host.Run(1.3f);
+		Assert.True(first.IsBurning);
+		Assert.True(second.IsBurning);
+		Host.Run(4);
+		Assert.True(lady == null);
+		Assert.True(first == null);
+		Assert.Null(GameObject.Find("FireCharacter(Clone)"));
+	}
+
+	[Fact]
+	public void TheBrainSlotsMineLayingProjectileLaysAMineThatInfectsWhoWalksIn()
+	{
+		PlayLevel(1);
+		GameObject slot = One<FireBallProjo>().gameObject;
+		Object.DestroyImmediate(slot.GetComponent<FireBallProjo>());
+		slot.AddComponent<BrainProjo>().minePrefab = One<ObjectInstantier>().prefabList.Find(p => p.name == "Mine");
+		Do("click BrainButton");
+		Shoot("Brain", new Vector3(780, 16, 0), 0.8f);
+		Settle();
+		Host.Run(0.1f);
+		Assert.NotNull(One<Mine>());
+		Host.Run(5);
+		Assert.Null(One<Lady>());
+		Assert.Equal(Character.InfectionType.FOG, One<ZombieLady>().infectionType);
+	}
+
+	[Fact]
+	public void ZombiesTurnAtCratesAndRelief()
+	{
+		PlayLevel(0);
+		Zombie right = Spawn<Zombie>("Zombie", 1230, 32), left = Spawn<Zombie>("Zombie", 1650, 32);
+		left.direction = Character.Direction.LEFT;
+		Host.Run(1.5f);
+		Assert.Equal(Character.Direction.LEFT, right.direction);
+		Assert.Equal(Character.Direction.RIGHT, left.direction);
+	}
+
+	[Fact]
+	public void ABittenLadyBecomesAZombieHerSheriffSparesAndSheBitesHim()
+	{
+		PlayLevel(1);
+		Lady lady = One<Lady>();
+		Sheriff sheriff = One<Sheriff>();
+		for (int i = 0; i < 500 && !(lady.direction == Character.Direction.RIGHT && lady.transform.position.x > 720); i++) Host.Frame();
+		Spawn<Zombie>("Zombie", lady.transform.position.x - 40, 32);
+		Host.Run(1.5f);
+		ZombieLady zombieLady = One<ZombieLady>();
+		Assert.Same(sheriff, zombieLady.belovedSheriff);
+		Assert.Same(zombieLady, sheriff.belovedZombie);
+		Host.Run(4);
+		Assert.True(sheriff == null);
+		Assert.Equal(CharacterAffinity.Heart, One<ZombieSheriff>().affinity);
+		Assert.NotNull(zombieLady);
+	}
+
+	[Fact]
+	public void TheSheriffShootsZombiesAndShotsInRange()
+	{
+		PlayLevel(1);
+		Zombie zombie = Spawn<Zombie>("Zombie", 1100, 32);
+		Do("screen");
+		Host.Run(0.1f);
+		Assert.Equal(Character.State.DIYING, zombie.state);
+		Assert.Equal(Character.State.ATTACK, One<Sheriff>().state);
+		Assert.Contains("sheriffGun", Do("screen"));
+		Host.Run(1);
+		Assert.True(zombie == null);
+		Shoot("Skull", new Vector3(1000, 100, 0), 0.6f);
+		Host.Run(1);
+		Assert.Equal(LanceurManager.State.WAIT, Launcher.CurrentState);
+		Assert.Equal(Character.State.ATTACK, One<Sheriff>().state);
+	}
+
+	[Fact]
+	public void ThePriestTurnsZombiesBackIntoPeople()
+	{
+		PlayLevel(1);
+		Zombie zombie = Spawn<Zombie>("Zombie", 1370, 32);
+		zombie.direction = Character.Direction.LEFT;
+		Host.Run(0.4f);
+		Assert.Equal(Character.State.ATTACK, One<Priest>().state);
+		Host.Run(0.7f);
+		Assert.True(zombie == null);
+		Peon revived = All<Peon>().Single(p => p.isRevived);
+		Assert.True(revived.isRevived);
+		Assert.Equal(Character.State.REVIVED, revived.state);
+	}
+
+	[Fact]
+	public void TheBlacksmithHammersZombiesHeFacesAndIsBittenFromBehind()
+	{
+		PlayLevel(2);
+		Blacksmith smith = One<Blacksmith>();
+		Zombie front = Spawn<Zombie>("Zombie", 850, 32);
+		Host.Run(0.3f);
+		Assert.Equal(Character.State.ATTACK, smith.state);
+		Host.Run(0.6f);
+		Assert.Equal(Character.State.DIYING, front.state);
+		Zombie back = Spawn<Zombie>("Zombie", 980, 32);
+		back.direction = Character.Direction.LEFT;
+		Host.Run(1.5f);
+		Assert.True(smith == null);
+	}
+
+	[Fact]
+	public void CratesBreakUnderHitsAndExplodeWhenHitHardPushingAndHittingWhatIsAround()
+	{
+		PlayLevel(0);
+		Crate crate = One<Crate>();
+		crate.hit(3, null, false);
+		Assert.Equal("pattern_caisse_abime", crate.GetComponent<tk2dSprite>().ShownName);
+		crate.hit(3, null, false);
+		Host.Frame();
+		Assert.True(crate == null);
+		crate = Spawn<Crate>("Crate", 1080, 32);
+		Shoot("Skull", crate.transform.position, 0.45f);
+		Host.Run(0.6f);
+		Assert.True(crate == null);
+		Assert.NotNull(GameObject.Find("Explosion(Clone)"));
+		Assert.Equal(Character.State.DIYING, All<Peon>().Single(p => p.wayPoints.Length == 0).state);
+		Assert.True(One<SkullProjo>().rigidbody.velocity.x < -500);
+	}
+
+	[Fact]
+	public void TheDrawBridgeOpensOnAClickAndItsPieceFallsWhenASkullHitsIt()
+	{
+		PlayLevel(2);
+		Rigidbody bridge = GameObject.Find("DrawBridge").transform.Find("bridge").rigidbody;
+		Assert.Equal(new Vector3(2, 1, 1), bridge.transform.localScale);
+		Do("click DrawBridge");
+		Assert.False(bridge.isKinematic);
+		Transform piece = GameObject.Find("DrawBridge").transform.Find("Piece");
+		Shoot("Skull", piece.position, 0.9f);
+		Host.Run(1.5f);
+		Assert.False(piece.rigidbody.isKinematic);
+		Assert.Equal(16, piece.position.y, 0);
+	}
+
+	[Fact]
+	public void AZombieDoorHoldsZombiesUntilItIsClicked()
+	{
+		PlayLevel(2);
+		Zombie zombie = Spawn<Zombie>("Zombie", 990, 32);
+		Host.Run(0.8f);
+		Assert.Equal(Character.State.STUCK, zombie.state);
+		float x = zombie.transform.position.x;
+		Do("click ZombieDoor", "wait 0.5");
+		Assert.Null(GameObject.Find("ZombieDoor"));
+		Assert.Equal(Character.State.WALK, zombie.state);
+		Assert.True(zombie.transform.position.x > x + 20);
 	}
 }
