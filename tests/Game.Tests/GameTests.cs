@@ -341,4 +341,141 @@ public class GameTests : GameTest
 		Assert.Equal(Character.State.WALK, zombie.state);
 		Assert.True(zombie.transform.position.x > x + 20);
 	}
+
+	[Fact]
+	public void AKillScoresItsDirectHitAndDeathWithFloatingTextsAndTheHudCountsWhoIsLeft()
+	{
+		PlayLevel(0);
+		Assert.Contains("AliveLabel \"2\"", Do("screen"));
+		Shoot("Skull", All<Peon>().Single(p => p.wayPoints.Length == 0).transform.position);
+		Host.Run(0.7f);
+		Assert.Equal(CameraManager.State.ZOOM_GAMEFIELD, GameManager.GetCameraManager().state);
+		ScoreFeedback text = One<ScoreFeedback>();
+		Assert.Equal("100", text.GetComponent<tk2dTextMesh>().ShownText);
+		Assert.Equal("Direct Hit : +500", text.bonus.ShownText);
+		Assert.Equal(600, ScoringManager.currentScore);
+		Host.Run(1.5f);
+		string screen = Do("screen");
+		Assert.Contains("ScoreLabel \"600\"", screen);
+		Assert.Contains("AliveLabel \"1\"", screen);
+	}
+
+	[Fact]
+	public void AWonLevelAddsTheAmmunitionLeftSavesTheScoreAndStarsAndUnlocksTheNextLevelAndItsPack()
+	{
+		PlayLevel(1);
+		Do("key N", "wait 5");
+		Assert.Equal(6 * 400, ScoringManager.currentScore);
+		Assert.Equal(1, Game.playerData.levelStars[1]);
+		string[] saved = System.IO.File.ReadAllLines(prefs);
+		Assert.Contains("Level1Score1=2400", saved);
+		Assert.Contains("Level2Locked=0", saved);
+		Assert.Contains("Pack1Locked=0", saved);
+		string screen = Do("screen");
+		Assert.Contains("ContinueButton", screen);
+		Assert.Contains("Star2 [Etoile_on]", screen);
+		Assert.Contains("Star1 [Etoile_off]", screen);
+		Assert.Contains("victory", screen);
+	}
+
+	[Fact]
+	public void TheLastLevelWonShowsTheEndingAndGoesToTheCredits()
+	{
+		PlayLevel(2);
+		Do("key N", "wait 5.5");
+		Assert.Contains("EndText \"Mankind is an old story...\"", Do("screen"));
+		Do("wait 5");
+		Assert.Equal("MenuScene", Host.CurrentScene);
+		Assert.NotNull(Player.Find("Credits"));
+	}
+
+	[Fact]
+	public void OutOfAmmunitionACountdownEndsInTheDefeatMenuWithoutContinue()
+	{
+		PlayLevel(0);
+		for (int shot = 0; shot < 5; shot++) Do("drag panier 0 -30", "wait 1.5");
+		Assert.Equal(0, One<LevelInstance>().GetTotalProjectileCount());
+		Assert.Contains("CountdownLabel \"9\"", Do("wait 1", "screen"));
+		Do("wait 9.5");
+		string screen = Do("screen");
+		Assert.Contains("FinishedMenu", screen);
+		Assert.DoesNotContain("ContinueButton", screen);
+		Assert.DoesNotContain("CountdownLabel", screen);
+		Assert.Contains("failure", screen);
+		Assert.All(All<Peon>(), p => Assert.Equal(Character.State.VICTORY, p.state));
+	}
+
+	[Fact]
+	public void PauseStopsTimeResumeGoesOnAndRetryRebuildsTheLevel()
+	{
+		PlayLevel(0);
+		Shoot("Skull", All<Peon>().Single(p => p.wayPoints.Length == 0).transform.position);
+		Host.Run(1.5f);
+		Do("click PauseButton");
+		Assert.Equal(0, Time.timeScale);
+		Assert.NotNull(Player.Find("ResumeButton"));
+		Assert.Null(Player.Find("PauseButton"));
+		Do("click ResumeButton");
+		Assert.Equal(1, Time.timeScale);
+		Assert.NotNull(Player.Find("PauseButton"));
+		Do("click PauseButton", "click RetryButton", "wait 1");
+		Assert.Equal(2, All<Peon>().Length);
+		Assert.Equal(3, One<LevelData>().projectileSkullCount);
+		Assert.Equal(0, ScoringManager.currentScore);
+		Assert.Null(Player.Find("PauseMenu"));
+	}
+
+	[Fact]
+	public void QuitGoesBackToThePackMapAndContinueToItsNextLevel()
+	{
+		Do("click PlayButton", "click Pack1", "wait 2", "click Point1", "wait 2", "click PlayButton", "wait 2", "click PauseButton", "click QuitButton", "wait 0.1");
+		Assert.Equal("MenuScene", Host.CurrentScene);
+		Assert.Equal(230, Camera.main.orthographicSize);
+		Assert.NotNull(Player.Find("Pack1/Point1"));
+		Do("click Point1", "wait 2", "click PlayButton", "wait 2", "key N", "wait 5", "click ContinueButton", "wait 0.1");
+		Assert.Equal(1, Game.currentLevelIndex);
+		Assert.NotNull(Player.Find("Pack1/Point2"));
+		Do("click Point2", "wait 2");
+		Assert.Contains("LEVEL 2", Do("screen"));
+	}
+
+	[Fact]
+	public void TheCameraScrollsOnADragWithParallaxStaysInTheLevelAndZoomsWithTheWheel()
+	{
+		PlayLevel(0);
+		Transform cam = Camera.main.transform;
+		Do("drag BackgroundHouses -300 0", "wait 1");
+		Assert.True(cam.position.x > 700);
+		Assert.Equal(-cam.position.x * 0.05f, GameObject.Find("ParallaxLayerFar").transform.localPosition.x, 1);
+		Do("drag BackgroundHouses -1500 0", "wait 2");
+		Assert.Equal(2048 - 512, cam.position.x, 0);
+		Assert.Equal(-52, Camera.main.ViewportToWorldPoint(Vector3.zero).y, 0);
+		Do("drag ZoomWheel -60 -60", "wait 0.5");
+		Assert.True(Camera.main.orthographicSize < 384);
+	}
+
+	[Fact]
+	public void TranslateAfterMoveToPansByTheDistanceOnly()
+	{
+		PlayLevel(0);
+		CameraManager camera = GameManager.GetCameraManager();
+		camera.MoveTo(900);
+		Host.Run(6);
+		float x = camera.transform.position.x;
+		camera.Translate(100);
+		Host.Run(6);
+		Assert.Equal(x + 100, camera.transform.position.x, 0);
+	}
+
+	[Fact]
+	public void WithSoundSwitchedOffNothingIsHeard()
+	{
+		System.IO.File.WriteAllLines(prefs, new[] { "SoundEnabled=0" });
+		Player.Start(prefs);
+		PlayLevel(0);
+		Do("screen", "click SkullButton");
+		Shoot("Skull", All<Peon>().Single(p => p.wayPoints.Length == 0).transform.position);
+		Host.Run(1);
+		Assert.EndsWith("sounds: -", Do("screen"));
+	}
 }
