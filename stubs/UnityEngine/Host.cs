@@ -24,14 +24,13 @@ namespace UnityEngine
 		public static bool QuitRequested { get; internal set; }
 		/// <summary>Names of the clips played, in order; the host empties it when it has shown them.</summary>
 		public static readonly List<string> Sounds = new List<string>();
-		public static readonly List<string> Errors = new List<string>();
 		public static Action<string> Log = Console.WriteLine;
 		public static string CurrentScene { get; private set; }
 
 		/// <summary>Back to an empty world: no objects, scenes, prefs file, input or sounds; time 0, timeScale 1.</summary>
 		public static void Reset()
 		{
-			objects.Clear(); destroyQueue.Clear(); coroutines.Clear(); scenes.Clear(); Sounds.Clear(); Errors.Clear();
+			objects.Clear(); destroyQueue.Clear(); coroutines.Clear(); scenes.Clear(); Sounds.Clear();
 			Physics.Reset();
 			PlayerPrefs.Load(null);
 			Input.pressed = Input.wasPressed = Input.down = Input.up = false;
@@ -65,7 +64,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Runs the builder, then wakes what it made, as a scene load does.</summary>
-		public static void Build(Action build)
+		static void Build(Action build)
 		{
 			building++;
 			try { build(); }

@@ -9,14 +9,13 @@ namespace UnityEngine
 	[Flags]
 	public enum RigidbodyConstraints
 	{
-		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64
+		FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64
 	}
 
 	public class Rigidbody : Component
 	{
 		public float mass = 1, drag, angularDrag = 0.05f;
-		public bool isKinematic, useGravity = true;
+		public bool isKinematic;
 		public RigidbodyConstraints constraints;
 		[NonSerialized] public Vector3 velocity, angularVelocity;
 
@@ -40,7 +39,7 @@ namespace UnityEngine
 		public bool enabled { get { return enabledSelf; } set { enabledSelf = value; } }
 
 		/// <summary>The rigidbody on this object or the nearest parent that has one.</summary>
-		public Rigidbody attachedRigidbody
+		internal Rigidbody attachedRigidbody
 		{
 			get
 			{
@@ -86,13 +85,11 @@ namespace UnityEngine
 	public struct ContactPoint
 	{
 		public Vector3 point, normal;
-		public Collider thisCollider, otherCollider;
 	}
 
 	public class Collision
 	{
 		public GameObject gameObject { get; internal set; }
-		public Collider collider { get; internal set; }
 		/// <summary>The other's velocity minus the receiver's.</summary>
 		public Vector3 relativeVelocity { get; internal set; }
 		/// <summary>Normals point from the other toward the receiver.</summary>
@@ -101,11 +98,8 @@ namespace UnityEngine
 
 	public class ControllerColliderHit
 	{
-		public CharacterController controller { get; internal set; }
-		public Collider collider { get; internal set; }
+		internal Collider collider;
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Vector3 point { get; internal set; }
-		public Vector3 normal { get; internal set; }
 		public Vector3 moveDirection { get; internal set; }
 	}
 
@@ -127,7 +121,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
 	}
 
 	public static partial class Physics
@@ -137,11 +130,7 @@ namespace UnityEngine
 
 		internal static (long, long) Pair(Collider a, Collider b) { return a.serial < b.serial ? (a.serial, b.serial) : (b.serial, a.serial); }
 
-		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
-		{
-			if (ignore) ignored.Add(Pair(collider1, collider2));
-			else ignored.Remove(Pair(collider1, collider2));
-		}
+		public static void IgnoreCollision(Collider collider1, Collider collider2) { ignored.Add(Pair(collider1, collider2)); }
 
 		internal static List<Collider> Colliders()
 		{
@@ -178,7 +167,6 @@ namespace UnityEngine
 				{
 					best = front;
 					hitInfo.collider = c;
-					hitInfo.point = new Vector3(ray.origin.x, ray.origin.y, front);
 				}
 			}
 			return hitInfo.collider != null;

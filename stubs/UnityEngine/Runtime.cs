@@ -15,7 +15,6 @@ namespace UnityEngine
 
 		/// <summary>The frame time times timeScale; 0 while paused.</summary>
 		public static float deltaTime { get { return Application.isPlaying ? frameTime * scale : frameTime; } }
-		public static float time { get { return (float)now; } }
 		public static float realtimeSinceStartup { get { return (float)realNow; } }
 		public static float timeScale { get { return scale; } set { scale = value; } }
 	}
@@ -146,11 +145,7 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Host.Log(message + ""); }
-		public static void LogError(object message)
-		{
-			Host.Errors.Add(message + "");
-			Host.Log("ERROR: " + message);
-		}
+		public static void LogError(object message) { Host.Log("ERROR: " + message); }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 	}
@@ -192,7 +187,6 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-		public float GetFloat(string propertyName) { float v; return floats.TryGetValue(propertyName, out v) ? v : 0; }
 	}
 
 	public class Renderer : Component

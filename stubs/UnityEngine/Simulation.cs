@@ -125,7 +125,7 @@ namespace UnityEngine
 			cc.velocity = dt > 0 ? (t.position - start) / dt : Vector3.zero;
 			foreach (Collider h in hits)
 				if (h && cc && !cc.destroyed)
-					cc.gameObject.SendMessage("OnControllerColliderHit", new ControllerColliderHit { controller = cc, collider = h, point = h.bounds.center, moveDirection = motion.normalized }, SendMessageOptions.DontRequireReceiver);
+					cc.gameObject.SendMessage("OnControllerColliderHit", new ControllerColliderHit { collider = h, moveDirection = motion.normalized }, SendMessageOptions.DontRequireReceiver);
 		}
 
 		/// <summary>Bodies held in place: kinematic ones and those linked through joints to the world or to a held body.</summary>
@@ -178,9 +178,7 @@ namespace UnityEngine
 					continue;
 				}
 				Vector3 v = body.velocity;
-				if (body.useGravity) v += gravity * dt;
-				if ((body.constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
-				if ((body.constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
+				v += gravity * dt;
 				if ((body.constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
 				if (body.drag > 0) v *= Math.Max(0, 1 - body.drag * dt);
 				Transform t = body.transform;
@@ -219,8 +217,8 @@ namespace UnityEngine
 			touching = contacts;
 			foreach (var (a, b, normal, point, va, vb) in events)
 			{
-				Send(a, b, "OnCollisionEnter", new Collision { gameObject = b.gameObject, collider = b, relativeVelocity = vb - va, contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = a, otherCollider = b } } });
-				Send(b, a, "OnCollisionEnter", new Collision { gameObject = a.gameObject, collider = a, relativeVelocity = va - vb, contacts = new[] { new ContactPoint { point = point, normal = -normal, thisCollider = b, otherCollider = a } } });
+				Send(a, b, "OnCollisionEnter", new Collision { gameObject = b.gameObject, relativeVelocity = vb - va, contacts = new[] { new ContactPoint { point = point, normal = normal } } });
+				Send(b, a, "OnCollisionEnter", new Collision { gameObject = a.gameObject, relativeVelocity = va - vb, contacts = new[] { new ContactPoint { point = point, normal = -normal } } });
 			}
 			Triggers(all);
 		}

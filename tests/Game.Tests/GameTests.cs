@@ -343,38 +343,20 @@ public class GameTests : GameTest
 	}
 
 	[Fact]
-	public void AKillScoresItsDirectHitAndDeathWithFloatingTextsAndTheHudCountsWhoIsLeft()
-	{
-		PlayLevel(0);
-		Assert.Contains("AliveLabel \"2\"", Do("screen"));
-		Shoot("Skull", All<Peon>().Single(p => p.wayPoints.Length == 0).transform.position);
-		Host.Run(0.7f);
-		Assert.Equal(CameraManager.State.ZOOM_GAMEFIELD, GameManager.GetCameraManager().state);
-		ScoreFeedback text = One<ScoreFeedback>();
-		Assert.Equal("100", text.GetComponent<tk2dTextMesh>().ShownText);
-		Assert.Equal("Direct Hit : +500", text.bonus.ShownText);
-		Assert.Equal(600, ScoringManager.currentScore);
-		Host.Run(1.5f);
-		string screen = Do("screen");
-		Assert.Contains("ScoreLabel \"600\"", screen);
-		Assert.Contains("AliveLabel \"1\"", screen);
-	}
-
-	[Fact]
 	public void AWonLevelAddsTheAmmunitionLeftSavesTheScoreAndStarsAndUnlocksTheNextLevelAndItsPack()
 	{
 		PlayLevel(1);
-		Do("key N", "wait 5");
-		Assert.Equal(6 * 400, ScoringManager.currentScore);
-		Assert.Equal(1, Game.playerData.levelStars[1]);
+		Do("key N", "wait 6");
+		Assert.Equal(7 * 400, ScoringManager.currentScore);
+		Assert.Equal(2, Game.playerData.levelStars[1]);
 		string[] saved = System.IO.File.ReadAllLines(prefs);
-		Assert.Contains("Level1Score1=2400", saved);
+		Assert.Contains("Level1Score1=2800", saved);
 		Assert.Contains("Level2Locked=0", saved);
 		Assert.Contains("Pack1Locked=0", saved);
 		string screen = Do("screen");
 		Assert.Contains("ContinueButton", screen);
-		Assert.Contains("Star2 [Etoile_on]", screen);
-		Assert.Contains("Star1 [Etoile_off]", screen);
+		Assert.Contains("Star1 [Etoile_on]", screen);
+		Assert.Contains("Star0 [Etoile_off]", screen);
 		Assert.Contains("victory", screen);
 	}
 

@@ -8,17 +8,25 @@ public class PhysicsTests : GameTest
 	static Peon Idler { get { return All<Peon>().Single(p => p.wayPoints.Length == 0); } }
 
 	[Fact]
-	public void ASkullLaunchedAtAPeonKillsIt()
+	public void ASkullLaunchedAtAPeonKillsItScoringTheDirectHitAndTheDeathWithFloatingTexts()
 	{
 		PlayLevel(0);
+		Assert.Contains("AliveLabel \"2\"", Do("screen"));
 		Peon target = Idler;
 		Shoot("Skull", target.transform.position);
 		Host.Run(0.7f);
 		Assert.Equal(Character.State.DIYING, target.state);
 		Assert.Equal("Death", target.anim.CurrentClipName);
-		Host.Run(0.6f);
+		Assert.Equal(CameraManager.State.ZOOM_GAMEFIELD, GameManager.GetCameraManager().state);
+		ScoreFeedback text = One<ScoreFeedback>();
+		Assert.Equal("100", text.GetComponent<tk2dTextMesh>().ShownText);
+		Assert.Equal("Direct Hit : +500", text.bonus.ShownText);
+		Host.Run(1.5f);
 		Assert.True(target == null);
 		Assert.Single(All<Peon>());
+		string screen = Do("screen");
+		Assert.Contains("ScoreLabel \"600\"", screen);
+		Assert.Contains("AliveLabel \"1\"", screen);
 	}
 
 	[Fact]
@@ -41,7 +49,7 @@ public class PhysicsTests : GameTest
 	public void APersonWalkingOffAHighLedgeFallsAndDies()
 	{
 		PlayLevel(1);
-		Peon walker = Spawn<Peon>("Peon", 1120, 240);
+		Peon walker = Spawn<Peon>("Peon", 1470, 240);
 		walker.state = Character.State.WALK;
 		walker.direction = Character.Direction.LEFT;
 		for (int i = 0; i < 100 && walker.state == Character.State.WALK; i++) Host.Frame();
