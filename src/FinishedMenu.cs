@@ -14,10 +14,13 @@ public class FinishedMenu : MonoBehaviour
 		GameInstance gameInstance = GameInstance.GetInstance();
 		// The index is zero-based, so index 0 displays "LEVEL 1".
 		levelNameLabel.text = "LEVEL " + (gameInstance.currentLevelIndex + 1);
+		levelNameLabel.Commit();
 
 		scoreLabel.text = "" + ScoringManager.currentScore;
+		scoreLabel.Commit();
 		// Requires a scores entry at the current level index.
 		bestScoreLabel.text = "" + gameInstance.playerData.levelsScores[gameInstance.currentLevelIndex].score1;
+		bestScoreLabel.Commit();
 		
 		LevelData data = GameManager.GetLevelInstance().LevelData;
 		int[] scoresGoals = { data.scoreGoal0, data.scoreGoal1, data.scoreGoal2 };

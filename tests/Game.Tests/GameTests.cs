@@ -355,6 +355,9 @@ public class GameTests : GameTest
 		Assert.Contains("Pack1Locked=0", saved);
 		string screen = Do("screen");
 		Assert.Contains("ContinueButton", screen);
+		Assert.Contains("LevelName \"LEVEL 2\"", screen);
+		Assert.Contains("Score \"2800\"", screen);
+		Assert.Contains("BestScore \"2800\"", screen);
 		Assert.Contains("Star1 [Etoile_on]", screen);
 		Assert.Contains("Star0 [Etoile_off]", screen);
 		Assert.Contains("victory", screen);
