@@ -102,7 +102,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return ownTransform; } }
-		public GameObject gameObject { get { return this; } }
 
 		/// <summary>Unity 3 activity: the object's own flag, not inherited from its parent.</summary>
 		public bool active
