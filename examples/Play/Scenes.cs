@@ -132,10 +132,19 @@ public static class Scenes
 		scoring.reboundX1Score = 300; scoring.reboundXnScore = 600; scoring.remainingShotsScore = 400;
 		scoring.infectionQuantityScore = 200; scoring.bittenQuantityScore = 300; scoring.enemyDeathScore = 100;
 		var upgrades = Obj("UpgradeManager").AddComponent<UpgradeManager>();
-		foreach (string part in Enum.GetNames(typeof(Upgradables)))
+		foreach (string table in new[] {
+			"Eye|800|Hypnotizes a wider area|2000|Hypnosis lasts longer|4000|The hypnotized walk slower",
+			"Lanceur|1500|Pulls a little further|3000|Shoots faster|6000|A longer aiming preview",
+			"Skull|1000|Hits harder|2500|Bounces further|5000|Breaks crates in one hit",
+			"Stomach|1200|A bigger cloud|2800|The cloud lasts longer|5500|Two clouds a shot",
+			"Brain|2000|Fire burns longer|4000|Fire spreads faster|8000|A second mine",
+			"Cage|1500|Holds longer|3500|A wider cage|7000|Holds two people",
+			"Colonne|1500|A taller spine|3500|The spine lasts longer|7000|The spine pushes zombies back",
+			"Scarecrow|1800|Frightens a wider area|3600|The fright lasts longer|7200|The frightened run faster" })
 		{
-			typeof(UpgradeManager).GetField(part + "UpgradePrices").SetValue(upgrades, new[] { 1000, 2500, 5000 });
-			typeof(UpgradeManager).GetField(part + "UpgradeDescription").SetValue(upgrades, new[] { part + " level 1: a little stronger", part + " level 2: stronger", part + " level 3: the strongest" });
+			string[] part = table.Split('|');
+			typeof(UpgradeManager).GetField(part[0] + "UpgradePrices").SetValue(upgrades, new[] { int.Parse(part[1]), int.Parse(part[3]), int.Parse(part[5]) });
+			typeof(UpgradeManager).GetField(part[0] + "UpgradeDescription").SetValue(upgrades, new[] { part[2], part[4], part[6] });
 		}
 		var game = Obj("GameInstance").AddComponent<GameInstance>();
 		game.currentLevelPack = LoadLevelPack();
