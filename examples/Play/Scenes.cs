@@ -110,7 +110,7 @@ public static class Scenes
 		return go;
 	}
 
-	/// <summary>Notes a finished prefab; Host.Prefab takes the noted ones out of the scene once all are built.</summary>
+	/// <summary>Notes a prefab; Host.Prefab takes the noted ones out of the scene once all are built.</summary>
 	static GameObject Keep(List<GameObject> list, GameObject go)
 	{
 		list.Add(go);
@@ -248,7 +248,6 @@ public static class Scenes
 	static void BuildPrototype()
 	{
 		var prefabs = new List<GameObject>();
-		var assets = new List<GameObject>();
 		foreach (string feedback in new[] { "ProjectileHit", "CharacterDeath", "CharacterAttack", "CharacterInfection", "ZoneEnd" })
 			Anim(Keep(prefabs, Obj(feedback)), feedback, 64, 64, feedback, true);
 		Anim(Keep(prefabs, Obj("ProjectileInfected")), "ProjectileInfected", 48, 48, "Infected*", true);
@@ -256,13 +255,13 @@ public static class Scenes
 		explosion.AddComponent<AudioSource>();
 		Anim(explosion, "Explosion", 256, 256, "Blast0 Blast1 Blast2 Blast3 Blast4 Blast5 Blast6 Blast7 Blast8:6");
 
-		var fire = Keep(assets, Obj("Fire"));
+		var fire = Keep(prefabs, Obj("Fire"));
 		Anim(fire, "fire", 64, 64, "Burn*", true);
-		var fireCharacter = Keep(assets, Obj("FireCharacter"));
+		var fireCharacter = Keep(prefabs, Obj("FireCharacter"));
 		Anim(fireCharacter, "fire_character", 48, 64, "Burn*", true);
 		fireCharacter.AddComponent<FireCharacter>();
 
-		var scoreFeedback = Keep(assets, Obj("ScoreFeedback")).AddComponent<ScoreFeedback>();
+		var scoreFeedback = Keep(prefabs, Obj("ScoreFeedback")).AddComponent<ScoreFeedback>();
 		scoreFeedback.gameObject.AddComponent<tk2dTextMesh>().maxChars = 100;
 		scoreFeedback.bonus = Label(scoreFeedback.transform, "Bonus", 0, -24, "");
 		scoreFeedback.heightMax = 80;
@@ -303,7 +302,7 @@ public static class Scenes
 		Body(dynamite, false);
 		dynamite.AddComponent<Dynamite>();
 		Blast(dynamite.AddComponent<Explosion>(), 200, 5);
-		var oilZone = Keep(assets, Sprite(Obj("OilZone"), "oil", 128, 8)).AddComponent<OilZone>();
+		var oilZone = Keep(prefabs, Sprite(Obj("OilZone"), "oil", 128, 8)).AddComponent<OilZone>();
 		Box(oilZone.gameObject, 128, 8, false, -4);
 		oilZone.lifeTime = 3;
 		oilZone.propagationTime = 0.3f;
@@ -320,7 +319,7 @@ public static class Scenes
 		var cutRope = RopePrefab<CutRope>(prefabs, "CutRope");
 		var rope = RopePrefab<Rope>(prefabs, "Rope");
 		rope.ropePrefab = cutRope.ropePrefab = cutRope.gameObject;
-		var element = Keep(assets, Sprite(Obj("RopeElement"), "chain", 6, 20));
+		var element = Keep(prefabs, Sprite(Obj("RopeElement"), "chain", 6, 20));
 		Box(element, 6, 20);
 		Body(element, false, 0.5f);
 		element.AddComponent<HingeJoint>();
@@ -361,7 +360,7 @@ public static class Scenes
 			if (f.FieldType == typeof(GameObject))
 			{
 				string tile = "Relief" + f.Name.Substring("reliefPrefab".Length);
-				var go = Keep(assets, Sprite(Obj(tile), tile, 64, 54));
+				var go = Keep(prefabs, Sprite(Obj(tile), tile, 64, 54));
 				Box(go, 64, 54).center = new Vector3(32, 27, 0);
 				f.SetValue(relief, go);
 			}
@@ -382,9 +381,8 @@ public static class Scenes
 		Anim(spine, "spine", 32, 96, "Wait Down");
 		Box(spine, 32, 96, false, 48);
 		spine.AddComponent<Spine>().lifetime = 10;
-		assets.AddRange(new[] { cloud, cage, spine });
+		prefabs.AddRange(new[] { cloud, cage, spine });
 		prefabs.ForEach(go => Host.Prefab(go));
-		assets.ForEach(go => Host.Prefab(go));
 
 		// The scene
 		var instantier = Obj("ObjectInstantier").AddComponent<ObjectInstantier>();
@@ -486,6 +484,7 @@ public static class Scenes
 		lanceurManager.maxDistancePanier = 120;
 		lanceurManager.velocityFactor = 20;
 		lanceurManager.distanceBetweenTrail = 40;
+		prefabs.AddRange(new[] { eye.projectile3Prefab, eye.areaEffectPrefab, scarecrow.projectile3Prefab, scarecrow.areaEffectPrefab, lanceurManager.trailPrefab });
 	}
 
 	static T Person<T>(List<GameObject> prefabs, string name) where T : Character
