@@ -35,7 +35,8 @@ public class SavableObject : MonoBehaviour {
 		}
 		if (typeof(UnityEngine.Object).IsAssignableFrom(type)) {
 			UnityEngine.Object found;
-			if (text.Trim() == string.Empty || !refDict.TryGetValue(int.Parse(text.Trim()), out found) || found == null) {
+			string id = text.Trim();
+			if (id == string.Empty || !refDict.TryGetValue(int.Parse(id), out found) || found == null) {
 				return null;
 			}
 			GameObject go = found is GameObject ? (GameObject)found : ((Component)found).gameObject;

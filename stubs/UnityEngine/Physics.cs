@@ -79,7 +79,8 @@ namespace UnityEngine
 		public Vector3 center;
 		public float radius = 0.5f, height = 2;
 		internal override Vector3 LocalCenter { get { return center; } }
-		internal override Vector3 LocalSize { get { return new Vector3(2 * radius, Math.Max(height, 2 * radius), 2 * radius); } }
+		internal override Vector3 LocalSize { get { return Size(radius, height); } }
+		internal static Vector3 Size(float radius, float height) { return new Vector3(2 * radius, Math.Max(height, 2 * radius), 2 * radius); }
 	}
 
 	public struct ContactPoint

@@ -15,7 +15,7 @@ namespace UnityEngine
 		[field: NonSerialized] public Vector3 velocity { get; internal set; }
 
 		internal override Vector3 LocalCenter { get { return center; } }
-		internal override Vector3 LocalSize { get { return new Vector3(2 * radius, Math.Max(height, 2 * radius), 2 * radius); } }
+		internal override Vector3 LocalSize { get { return CapsuleCollider.Size(radius, height); } }
 
 		/// <summary>Moves, stopping at solid colliders (other controllers too), and sends OnControllerColliderHit for each.</summary>
 		public void Move(Vector3 motion) { Physics.MoveController(this, motion); }

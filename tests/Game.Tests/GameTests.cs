@@ -17,6 +17,14 @@ public class GameTests : GameTest
 		for (int i = 0; i < 300 && Launcher.CurrentState >= LanceurManager.State.LAUNCHING && Launcher.CurrentState <= LanceurManager.State.LAUNCHED; i++) Host.Frame();
 	}
 
+	/// <summary>Shoots, waits until the shot has settled, then one step more for what it leaves behind.</summary>
+	static void Land(string type, Vector3 target, float flightTime = 0.6f)
+	{
+		Shoot(type, target, flightTime);
+		Settle();
+		Host.Run(0.1f);
+	}
+
 	[Fact]
 	public void PullingThePouchAimsAndReleasingLaunchesAShotTheCameraFollowsThenTheNextProjectileLoads()
 	{
@@ -65,9 +73,7 @@ public class GameTests : GameTest
 	{
 		PlayLevel(0);
 		Peon walker = All<Peon>().Single(p => p.wayPoints.Length == 2);
-		Shoot("Eye", walker.transform.position + 27 * (int)walker.direction * Vector3.right, 0.45f);
-		Settle();
-		Host.Run(0.1f);
+		Land("Eye", walker.transform.position + 27 * (int)walker.direction * Vector3.right, 0.45f);
 		Transform eye = GameObject.Find("EyeLanded(Clone)").transform, area = GameObject.Find("EyeArea(Clone)").transform;
 		Assert.Equal(Character.State.HYPNOTIZED, walker.state);
 		Assert.Equal(eye.position.x < walker.transform.position.x, walker.direction == Character.Direction.LEFT);
@@ -84,9 +90,7 @@ public class GameTests : GameTest
 	{
 		PlayLevel(1);
 		Lady lady = One<Lady>();
-		Shoot("Scarecrow", lady.transform.position, 0.45f);
-		Settle();
-		Host.Run(0.1f);
+		Land("Scarecrow", lady.transform.position, 0.45f);
 		Assert.NotNull(GameObject.Find("ScarecrowArea(Clone)"));
 		Assert.Equal(Character.State.AFRAID, lady.state);
 		Assert.Equal(Character.Direction.RIGHT, lady.direction);
@@ -97,9 +101,7 @@ public class GameTests : GameTest
 	{
 		PlayLevel(1);
 		Lady lady = One<Lady>();
-		Shoot("Thorax", lady.transform.position, 0.45f);
-		Settle();
-		Host.Run(0.1f);
+		Land("Thorax", lady.transform.position, 0.45f);
 		Cage cage = One<Cage>();
 		Assert.Equal(0, cage.collider.bounds.min.y, 0);
 		Host.Run(6);
@@ -111,9 +113,7 @@ public class GameTests : GameTest
 	public void AVertebraRaisesASpineThatZombiesTurnBackFrom()
 	{
 		PlayLevel(1);
-		Shoot("Vertebra", new Vector3(650, 20, 0));
-		Settle();
-		Host.Run(0.1f);
+		Land("Vertebra", new Vector3(650, 20, 0));
 		Spine spine = One<Spine>();
 		Assert.NotNull(spine);
 		Zombie zombie = Spawn<Zombie>("Zombie", spine.transform.position.x - 100, 32);
@@ -207,9 +207,7 @@ public class GameTests : GameTest
 		Object.DestroyImmediate(slot.GetComponent<FireBallProjo>());
 		slot.AddComponent<BrainProjo>().minePrefab = One<ObjectInstantier>().prefabList.Find(p => p.name == "Mine");
 		Do("click BrainButton");
-		Shoot("Brain", new Vector3(780, 16, 0), 0.8f);
-		Settle();
-		Host.Run(0.1f);
+		Land("Brain", new Vector3(780, 16, 0), 0.8f);
 		Assert.NotNull(One<Mine>());
 		Host.Run(5);
 		Assert.Null(One<Lady>());
