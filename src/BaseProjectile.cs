@@ -109,6 +109,8 @@ public abstract class BaseProjectile : MonoBehaviour
 
             // Rebound and combo scoring restart for each newly selected projectile.
             hasTouchTheGround = false;
+            rebounds = 0;
+            combo = 0;
             ScoringManager.ResetCombo();
             ScoringManager.ResetRebound();
         }

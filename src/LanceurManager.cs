@@ -142,6 +142,8 @@ public class LanceurManager : MonoBehaviour
 		else {
 			//Deactivate current projectile forever
 			currentProjectile.rigidbody.isKinematic = true;
+			ScoringManager.ResetCombo ();
+			ScoringManager.ResetRebound ();
 
 			BaseProjectile baseProjectile;
 			//FETCH NEXT AVAILABLE PROJECTILE TO SPAWN

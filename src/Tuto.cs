@@ -33,6 +33,7 @@ public class Tuto : MonoBehaviour {
 		{
 			this.tutoSprite.GetComponent<tk2dSprite>().spriteId = newSprite;
 			this.hasBeenShowed = false;
+			this.gameObject.SetActiveRecursively(true);
 			StartCoroutine(showTuto());
 			this.endText.gameObject.active = false;
 		}

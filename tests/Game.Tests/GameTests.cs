@@ -409,6 +409,17 @@ public class GameTests : GameTest
 	}
 
 	[Fact]
+	public void RetryBringsTheTutorialBack()
+	{
+		PlayLevel(0);
+		var errors = new List<string>();
+		Host.Log = line => { if (line.StartsWith("ERROR")) errors.Add(line); };
+		Do("click PauseButton", "click RetryButton", "wait 1.6");
+		Assert.Contains("TutoSprite [TutoSkull]", Do("screen"));
+		Assert.Empty(errors);
+	}
+
+	[Fact]
 	public void QuitGoesBackToThePackMapAndContinueToItsNextLevel()
 	{
 		Do("click PlayButton", "click Pack1", "wait 2", "click Point1", "wait 2", "click PlayButton", "wait 2", "click PauseButton", "click QuitButton", "wait 0.1");

@@ -30,6 +30,29 @@ public class PhysicsTests : GameTest
 	}
 
 	[Fact]
+	public void TheShotAfterASkullThatOnlyBouncedIsLabelledADirectHit()
+	{
+		PlayLevel(0);
+		Shoot("Skull", new Vector3(400, 0, 0), 0.5f);
+		Host.Run(1.5f);
+		Shoot("Skull", Idler.transform.position);
+		Host.Run(0.7f);
+		Assert.Equal("Direct Hit : +500", One<ScoreFeedback>().bonus.ShownText);
+	}
+
+	[Fact]
+	public void TheProjectileThatLoadsAfterTheLastBouncedSkullScoresNoRebound()
+	{
+		PlayLevel(0);
+		Do("click SkullButton", "drag panier 0 -30", "wait 1.5", "drag panier 0 -30", "wait 1.5");
+		Shoot("Skull", new Vector3(400, 0, 0), 0.5f);
+		Host.Run(1.5f);
+		Shoot("Eye", Idler.transform.position);
+		Host.Run(0.7f);
+		Assert.Contains("ScoreLabel \"500\"", Do("screen"));
+	}
+
+	[Fact]
 	public void AWalkingZombieThatReachesAPeonBitesItIntoAZombie()
 	{
 		PlayLevel(0);
