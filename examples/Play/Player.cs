@@ -40,15 +40,15 @@ public static class Player
 			case "click" when word.Length == 2:
 			case "drag" when word.Length == 4 && numbers:
 				if (target == null) return "nothing named " + word[1] + " on screen";
-				Vector3 from = Where(target), to = from + new Vector3(x, y, 0);
-				Host.SetMouse(OnScreen(from), true);
+				Vector3 from = Where(target), to = from + new Vector3(x, y, 0), press = OnScreen(from);
+				Host.SetMouse(press, true);
 				Host.Frame();
 				for (int i = 1; word.Length == 4 && i <= 10; i++)
 				{
 					Host.SetMouse(OnScreen(Vector3.Lerp(from, to, i / 10f)), true);
 					Host.Frame();
 				}
-				Host.SetMouse(OnScreen(to), false);
+				Host.SetMouse(word.Length == 4 ? OnScreen(to) : press, false);
 				Host.Frame();
 				return "";
 			default:

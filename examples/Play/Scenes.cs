@@ -132,19 +132,10 @@ public static class Scenes
 		scoring.reboundX1Score = 300; scoring.reboundXnScore = 600; scoring.remainingShotsScore = 400;
 		scoring.infectionQuantityScore = 200; scoring.bittenQuantityScore = 300; scoring.enemyDeathScore = 100;
 		var upgrades = Obj("UpgradeManager").AddComponent<UpgradeManager>();
-		foreach (string table in new[] {
-			"Eye|800|Hypnotizes a wider area|2000|Hypnosis lasts longer|4000|The hypnotized walk slower",
-			"Lanceur|1500|Pulls a little further|3000|Shoots faster|6000|A longer aiming preview",
-			"Skull|1000|Hits harder|2500|Bounces further|5000|Breaks crates in one hit",
-			"Stomach|1200|A bigger cloud|2800|The cloud lasts longer|5500|Two clouds a shot",
-			"Brain|2000|Fire burns longer|4000|Fire spreads faster|8000|A second mine",
-			"Cage|1500|Holds longer|3500|A wider cage|7000|Holds two people",
-			"Colonne|1500|A taller spine|3500|The spine lasts longer|7000|The spine pushes zombies back",
-			"Scarecrow|1800|Frightens a wider area|3600|The fright lasts longer|7200|The frightened run faster" })
+		foreach (string part in Enum.GetNames(typeof(Upgradables)))
 		{
-			string[] part = table.Split('|');
-			typeof(UpgradeManager).GetField(part[0] + "UpgradePrices").SetValue(upgrades, new[] { int.Parse(part[1]), int.Parse(part[3]), int.Parse(part[5]) });
-			typeof(UpgradeManager).GetField(part[0] + "UpgradeDescription").SetValue(upgrades, new[] { part[2], part[4], part[6] });
+			typeof(UpgradeManager).GetField(part + "UpgradePrices").SetValue(upgrades, new[] { 1000, 2500, 5000 });
+			typeof(UpgradeManager).GetField(part + "UpgradeDescription").SetValue(upgrades, new[] { part + " level 1", part + " level 2", part + " level 3" });
 		}
 		var game = Obj("GameInstance").AddComponent<GameInstance>();
 		game.currentLevelPack = LoadLevelPack();
@@ -275,14 +266,20 @@ public static class Scenes
 		var zombie = Person<Zombie>(prefabs, "Zombie");
 		var zombieLady = Person<ZombieLady>(prefabs, "ZombieLady");
 		var zombieSheriff = Person<ZombieSheriff>(prefabs, "ZombieSheriff");
-		foreach (Ennemy e in new Ennemy[] { peon, priest, blacksmith }) e.zombiePrefab = zombie.gameObject;
+		var zombiePriest = Person<Zombie>(prefabs, "ZombiePriest");
+		var zombieBlacksmith = Person<Zombie>(prefabs, "ZombieBlacksmith");
+		peon.zombiePrefab = zombie.gameObject;
+		priest.zombiePrefab = zombiePriest.gameObject;
+		blacksmith.zombiePrefab = zombieBlacksmith.gameObject;
 		lady.zombiePrefab = zombieLady.gameObject;
 		sheriff.zombiePrefab = zombieSheriff.gameObject;
 		zombie.revivedPrefab = peon.gameObject;
 		zombieLady.revivedPrefab = lady.gameObject;
 		zombieSheriff.revivedPrefab = sheriff.gameObject;
-		foreach (Zombie z in new[] { zombie, zombieLady, zombieSheriff }) z.speed = 80;
-		foreach (Character c in new Character[] { peon, lady, sheriff, priest, blacksmith, zombie, zombieLady, zombieSheriff }) c.fireCharacterPrefab = fireCharacter;
+		zombiePriest.revivedPrefab = priest.gameObject;
+		zombieBlacksmith.revivedPrefab = blacksmith.gameObject;
+		foreach (Zombie z in new[] { zombie, zombieLady, zombieSheriff, zombiePriest, zombieBlacksmith }) z.speed = 80;
+		foreach (Character c in new Character[] { peon, lady, sheriff, priest, blacksmith, zombie, zombieLady, zombieSheriff, zombiePriest, zombieBlacksmith }) c.fireCharacterPrefab = fireCharacter;
 		foreach (Ennemy e in new Ennemy[] { lady, sheriff })
 			Anim(Obj("AffinityAnimation", e.transform, 0, 40, -0.1f), "affinity", 16, 16, "Diamond* Heart* Spade* Clove*");
 		Sprite(Obj("Sphere", sheriff.transform, 0, 0, 0.1f), "sheriff_area", 1, 1).AddComponent<SheriffArea>();
@@ -349,7 +346,7 @@ public static class Scenes
 		door.AddComponent<Door>();
 		var platform = Keep(prefabs, Obj("Platform"));
 		foreach (string part in new[] { "Left", "Middle", "Right" })
-			Box(Sprite(Obj(part, platform.transform, part == "Left" ? -32 : 0), "platform_" + part.ToLower(), 32, 16), 32, 16);
+			Box(Sprite(Obj(part + "Sprite", Obj(part, platform.transform, part == "Left" ? -32 : 0).transform, 16), "platform_" + part.ToLower(), 32, 16), 32, 16);
 		platform.AddComponent<Platform>();
 		var water = Keep(prefabs, Sprite(Obj("Water"), "water", 1, 1));
 		Box(water, 1, 1, true);
@@ -404,7 +401,7 @@ public static class Scenes
 		inGameMenu.levelInstance = levelInstance;
 		inGameMenu.scoreLabel = Label(hud.transform, "ScoreLabel", -400, 340, "0");
 		inGameMenu.aliveEnemiesLabel = Label(hud.transform, "AliveLabel", -200, 340, "");
-		inGameMenu.countdownLabel = Label(hud.transform, "CountdownLabel", 0, 200, "");
+		inGameMenu.countdownLabel = Label(cam.transform, "CountdownLabel", 0, 200, "");
 		inGameMenu.scoreFeedbackPrefab = scoreFeedback;
 		inGameMenu.projectileChoice = Obj("Projectiles", hud.transform, -300, -330);
 		Button(hud.transform, "PauseButton", 460, 340, "UI_pause", levelInstanceObject, "DoPause", 60, 60);

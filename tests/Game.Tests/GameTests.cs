@@ -146,11 +146,23 @@ public class GameTests : GameTest
 	}
 
 	[Fact]
+	public void AScarecrowOnTheLevel2PlatformFrightensItsPeonOffToFallAndDie()
+	{
+		PlayLevel(1);
+		Peon peon = All<Peon>().Single(p => p.transform.position.y > 200);
+		Shoot("Scarecrow", new Vector3(1510, 228, 0), 0.85f);
+		for (int i = 0; i < 200 && peon.state != Character.State.FALLING; i++) Host.Frame();
+		Assert.Equal(Character.State.FALLING, peon.state);
+		Host.Run(0.5f);
+		Assert.Equal(Character.State.DIYING, peon.state);
+	}
+
+	[Fact]
 	public void APersonFallingIntoWaterDrownsAndAZombieDissolves()
 	{
 		PlayLevel(2);
-		Peon peon = Spawn<Peon>("Peon", 1760, 150);
-		Zombie zombie = Spawn<Zombie>("Zombie", 1840, 150);
+		Peon peon = Spawn<Peon>("Peon", 740, 100);
+		Zombie zombie = Spawn<Zombie>("Zombie", 800, 100);
 		Host.Run(0.4f);
 		Assert.Equal(Character.State.DROWNING, peon.state);
 		Assert.Equal("Drowning", peon.anim.CurrentClipName);
@@ -406,6 +418,15 @@ public class GameTests : GameTest
 		Assert.Equal(3, One<LevelData>().projectileSkullCount);
 		Assert.Equal(0, ScoringManager.currentScore);
 		Assert.Null(Player.Find("PauseMenu"));
+	}
+
+	[Fact]
+	public void TheGamePausesWhileAShotFlies()
+	{
+		PlayLevel(0);
+		Shoot("Skull", new Vector3(1150, 32, 0));
+		Do("wait 0.2", "click PauseButton");
+		Assert.Equal(0, Time.timeScale);
 	}
 
 	[Fact]

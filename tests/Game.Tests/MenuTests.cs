@@ -122,7 +122,7 @@ public class MenuTests : GameTest
 		Assert.Equal("2", Player.Find("SkullColumn/Sprite1").transform.Find("LevelLabel").GetComponent<tk2dTextMesh>().ShownText);
 		Do("click SkullColumn/Sprite1");
 		string screen = Do("screen");
-		foreach (string shown in new[] { "\"Cost : 2500\"", "\"Skull\"", "UpgradeLevel \"2\"", "\"Bounces further\"" })
+		foreach (string shown in new[] { "\"Cost : 2500\"", "\"Skull\"", "UpgradeLevel \"2\"", "\"Skull level 2\"" })
 			Assert.Contains(shown, screen);
 		Do("click CloseButton");
 		Assert.Null(Player.Find("Popup"));
