@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics simulation, kept plain: boxes in x and y, no rotation dynamics, no broad phase.
 // Bodies fall, sweep along x then y and stop at what is in the way, bounce a little and slide to an exact stop;
-// joints hold bodies linked to the world or to a kinematic body; controllers move and report hits; triggers
+// joints hold bodies linked to the world or to a kinematic body, and free bodies they link move as one without
+// colliding; controllers move and report hits (the move that ends within the skin of one too); triggers
 // report enter and stay to both sides.
 using System;
 using System.Collections.Generic;
@@ -24,22 +25,23 @@ namespace UnityEngine
 	public static partial class Physics
 	{
 		const float bounce = 0.3f, friction = 0.5f, skin = 0.01f;
-		static HashSet<(long, long)> touching = new HashSet<(long, long)>(), triggering = new HashSet<(long, long)>();
+		static HashSet<(long, long)> touching = new HashSet<(long, long)>(), triggering = new HashSet<(long, long)>(), joined = new HashSet<(long, long)>();
 
 		internal static void Reset()
 		{
 			gravity = new Vector3(0, -9.81f, 0);
 			ignored.Clear();
+			joined.Clear();
 			touching.Clear();
 			triggering.Clear();
 		}
 
 		static float Axis(Vector3 v, int axis) { return axis == 0 ? v.x : v.y; }
 		static Vector3 Unit(int axis, float length) { return axis == 0 ? new Vector3(length, 0, 0) : new Vector3(0, length, 0); }
-		/// <summary>Colliders apart in depth (a camera's screen buttons and the world) never meet.</summary>
+		/// <summary>Colliders apart in depth (a camera's screen buttons and the world) never meet, nor do bodies a joint links.</summary>
 		static bool Ignored(Collider a, Collider b)
 		{
-			return a.gameObject == b.gameObject || ignored.Contains(Pair(a, b)) || !DepthOverlap(a.bounds, b.bounds);
+			return a.gameObject == b.gameObject || ignored.Contains(Pair(a, b)) || joined.Contains(Pair(a, b)) || !DepthOverlap(a.bounds, b.bounds);
 		}
 
 		static bool DepthOverlap(Bounds a, Bounds b) { return Math.Abs(a.center.z - b.center.z) < a.extents.z + b.extents.z; }
@@ -60,8 +62,8 @@ namespace UnityEngine
 			return gap < -skin ? float.MaxValue : gap < skin ? 0 : gap;
 		}
 
-		/// <summary>Moves the object along one axis up to what is in the way; the colliders it stops at go into blockers.</summary>
-		static void Sweep(Transform mover, List<Collider> own, List<Collider> others, int axis, float delta, List<Collider> blockers)
+		/// <summary>Moves the object along one axis up to what is in the way; the colliders it stops at, or ends within reach of, go into blockers.</summary>
+		static void Sweep(Transform mover, List<Collider> own, List<Collider> others, int axis, float delta, List<Collider> blockers, float reach = 0)
 		{
 			if (delta == 0) return;
 			float allowed = Math.Abs(delta);
@@ -71,14 +73,14 @@ namespace UnityEngine
 				float room = float.MaxValue;
 				foreach (Collider c in own)
 					if (!Ignored(c, o)) room = Math.Min(room, Room(c.bounds, o.bounds, axis, delta));
-				if (room <= allowed)
+				if (room <= allowed + reach)
 				{
-					allowed = room;
+					allowed = Math.Min(allowed, room);
 					rooms.Add((o, room));
 				}
 			}
 			foreach (var (o, room) in rooms)
-				if (room <= allowed + 1e-4f) blockers.Add(o);
+				if (room <= allowed + Math.Max(reach, 1e-4f)) blockers.Add(o);
 			mover.position += Unit(axis, Math.Sign(delta) * allowed);
 		}
 
@@ -117,7 +119,7 @@ namespace UnityEngine
 			for (int axis = 0; axis < 2; axis++)
 			{
 				int before = hits.Count;
-				Sweep(t, own, others, axis, Axis(motion, axis), hits);
+				Sweep(t, own, others, axis, Axis(motion, axis), hits, skin);
 				grounded |= axis == 1 && motion.y < 0 && hits.Count > before;
 			}
 			cc.isGrounded = grounded;
@@ -156,6 +158,24 @@ namespace UnityEngine
 			return held;
 		}
 
+		/// <summary>Free bodies joints link move as one: they don't collide, and linked pairs share their momentum until the group moves alike.</summary>
+		static void MoveJoinedAsOne(List<Rigidbody> bodies, HashSet<Rigidbody> held)
+		{
+			var pairs = new List<(Rigidbody, Rigidbody)>();
+			joined.Clear();
+			foreach (Rigidbody b in bodies)
+				foreach (Joint j in b.gameObject.GetComponents<Joint>())
+					if (j.connectedBody && !held.Contains(b) && !held.Contains(j.connectedBody))
+					{
+						pairs.Add((b, j.connectedBody));
+						foreach (Collider c in Solids(b.gameObject))
+							foreach (Collider d in Solids(j.connectedBody.gameObject)) joined.Add(Pair(c, d));
+					}
+			for (int pass = 0; pass < 10; pass++)
+				foreach (var (b, o) in pairs)
+					b.velocity = o.velocity = (b.velocity * b.mass + o.velocity * o.mass) / (b.mass + o.mass);
+		}
+
 		internal static void Step(float dt)
 		{
 			List<Collider> all = Colliders();
@@ -167,6 +187,7 @@ namespace UnityEngine
 				if (b != null) bodies.Add(b);
 			}
 			HashSet<Rigidbody> held = Held(bodies);
+			MoveJoinedAsOne(bodies, held);
 			float g = gravity.magnitude, restSpeed = Math.Max(2 * g * dt, 1e-3f);
 			var contacts = new HashSet<(long, long)>();
 			var events = new List<(Collider, Collider, Vector3, Vector3, Vector3, Vector3)>();

@@ -138,13 +138,24 @@ public class PhysicsTests : GameTest
 	}
 
 	[Fact]
-	public void ASkullCuttingAChainLetsTheHungCrateFall()
+	public void ASkullCuttingAChainLetsTheHungCrateFallWhole()
 	{
 		PlayLevel(2);
 		Transform crate = One<Crate>().transform;
 		Assert.Equal(298, crate.position.y, 0);
 		Shoot("Skull", new Vector3(700, 380, 0));
-		Host.Run(2);
+		Host.Run(3);
+		Assert.True(crate != null);
 		Assert.Equal(32, crate.position.y, 0);
+	}
+
+	[Fact]
+	public void AZombieAWholeNumberOfStepsFromACrateTurnsThereAndWalksAway()
+	{
+		PlayLevel(0);
+		Zombie zombie = Spawn<Zombie>("Zombie", 1236, 32);
+		Host.Run(1);
+		Assert.Equal(Character.Direction.LEFT, zombie.direction);
+		Assert.True(zombie.transform.position.x < 1230);
 	}
 }
