@@ -130,11 +130,10 @@ namespace UnityEngine
 					cc.gameObject.SendMessage("OnControllerColliderHit", new ControllerColliderHit { collider = h, moveDirection = motion.normalized }, SendMessageOptions.DontRequireReceiver);
 		}
 
-		/// <summary>Bodies held in place: kinematic ones and those linked through joints to the world or to a held body.</summary>
-		static HashSet<Rigidbody> Held(List<Rigidbody> bodies)
+		/// <summary>Bodies held in place: kinematic ones and those linked through joints to the world or to a held body; the links between bodies go into links.</summary>
+		static HashSet<Rigidbody> Held(List<Rigidbody> bodies, List<(Rigidbody, Rigidbody)> links)
 		{
 			var held = new HashSet<Rigidbody>(ReferenceEqualityComparer.Instance);
-			var links = new List<(Rigidbody, Rigidbody)>();
 			foreach (Rigidbody b in bodies)
 			{
 				if (b.isKinematic) held.Add(b);
@@ -159,18 +158,14 @@ namespace UnityEngine
 		}
 
 		/// <summary>Free bodies joints link move as one: they don't collide, and linked pairs share their momentum until the group moves alike.</summary>
-		static void MoveJoinedAsOne(List<Rigidbody> bodies, HashSet<Rigidbody> held)
+		static void MoveJoinedAsOne(List<(Rigidbody, Rigidbody)> links, HashSet<Rigidbody> held)
 		{
-			var pairs = new List<(Rigidbody, Rigidbody)>();
+			// Held leaves both bodies of a link held or both free.
+			List<(Rigidbody, Rigidbody)> pairs = links.FindAll(link => !held.Contains(link.Item1));
 			joined.Clear();
-			foreach (Rigidbody b in bodies)
-				foreach (Joint j in b.gameObject.GetComponents<Joint>())
-					if (j.connectedBody && !held.Contains(b) && !held.Contains(j.connectedBody))
-					{
-						pairs.Add((b, j.connectedBody));
-						foreach (Collider c in Solids(b.gameObject))
-							foreach (Collider d in Solids(j.connectedBody.gameObject)) joined.Add(Pair(c, d));
-					}
+			foreach (var (b, o) in pairs)
+				foreach (Collider c in Solids(b.gameObject))
+					foreach (Collider d in Solids(o.gameObject)) joined.Add(Pair(c, d));
 			for (int pass = 0; pass < 10; pass++)
 				foreach (var (b, o) in pairs)
 					b.velocity = o.velocity = (b.velocity * b.mass + o.velocity * o.mass) / (b.mass + o.mass);
@@ -186,8 +181,9 @@ namespace UnityEngine
 				Rigidbody b = go.activeSelf ? go.rigidbody : null;
 				if (b != null) bodies.Add(b);
 			}
-			HashSet<Rigidbody> held = Held(bodies);
-			MoveJoinedAsOne(bodies, held);
+			var links = new List<(Rigidbody, Rigidbody)>();
+			HashSet<Rigidbody> held = Held(bodies, links);
+			MoveJoinedAsOne(links, held);
 			float g = gravity.magnitude, restSpeed = Math.Max(2 * g * dt, 1e-3f);
 			var contacts = new HashSet<(long, long)>();
 			var events = new List<(Collider, Collider, Vector3, Vector3, Vector3, Vector3)>();
