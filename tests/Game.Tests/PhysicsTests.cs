@@ -150,6 +150,20 @@ public class PhysicsTests : GameTest
 	}
 
 	[Fact]
+	public void OverlappingLinksOfACutChainFallWithoutPushingEachOtherApart()
+	{
+		PlayLevel(2);
+		Rope2 chain = Spawn<Rope2>("Rope2", 150, 600);
+		chain.nodeStep = 15;
+		Host.Run(0.1f);
+		Transform[] links = All<RopeElement>().Where(e => e.transform.parent == chain.transform).Select(e => e.transform).OrderByDescending(t => t.position.y).ToArray();
+		UnityEngine.Object.Destroy(links[0].hingeJoint);
+		Host.Run(0.12f);
+		Assert.True(links[0].position.y < 590);
+		for (int i = 1; i < links.Length; i++) Assert.Equal(15, links[i - 1].position.y - links[i].position.y, 1);
+	}
+
+	[Fact]
 	public void AZombieAWholeNumberOfStepsFromACrateTurnsThereAndWalksAway()
 	{
 		PlayLevel(0);
