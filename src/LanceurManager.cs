@@ -142,20 +142,13 @@ public class LanceurManager : MonoBehaviour
 		else {
 			//Deactivate current projectile forever
 			currentProjectile.rigidbody.isKinematic = true;
-			ScoringManager.ResetCombo ();
-			ScoringManager.ResetRebound ();
 
 			BaseProjectile baseProjectile;
 			//FETCH NEXT AVAILABLE PROJECTILE TO SPAWN
 			baseProjectile = GetFirstAvailableProjectile ();
 			if (baseProjectile != null) {
 				//SET NEW PROJECTILE
-				currentProjectile.transform.position = baseProjectile.transform.position;
-				baseProjectile.rigidbody.isKinematic = false;
-				currentState = State.WAIT;
-
-				//PREFAB FORCED TO NOT COLLIDE WITH Projectiles LAYER (don't enable this, or projectile destroyed intermediary)
-				baseProjectile.collider.enabled = false;
+				baseProjectile.SetCurrentProjectile (true);
 			}
 			// Null when nothing is left, which leaves the state as NOPROJECTILE.
 			currentProjectile = baseProjectile;

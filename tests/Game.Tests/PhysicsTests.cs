@@ -53,6 +53,22 @@ public class PhysicsTests : GameTest
 	}
 
 	[Fact]
+	public void AfterARetryTheSkullThatLoadsByItselfScoresADirectHit()
+	{
+		PlayLevel(0);
+		Do("click SkullButton", "drag panier 0 -30", "wait 1.5", "drag panier 0 -30", "wait 1.5", "drag panier 0 -30", "wait 1.5");
+		Shoot("Eye", Idler.transform.position);
+		Host.Run(2.2f);
+		Do("click PauseButton", "click RetryButton", "wait 1.6", "click Tuto", "wait 1.1");
+		Do("drag panier 0 -30", "wait 1.5", "drag panier 0 -30", "wait 1.5");
+		Assert.Equal(BaseProjectile.Type.Skull, GameManager.GetLanceurManager().CurrentProjectile.GetProjectileType());
+		Shoot("Skull", Idler.transform.position);
+		Host.Run(0.7f);
+		Assert.Contains("ScoreLabel \"600\"", Do("screen"));
+		Assert.Equal("Direct Hit : +500", One<ScoreFeedback>().bonus.ShownText);
+	}
+
+	[Fact]
 	public void AWalkingZombieThatReachesAPeonBitesItIntoAZombie()
 	{
 		PlayLevel(0);
