@@ -105,14 +105,14 @@ public abstract class BaseProjectile : MonoBehaviour
                 // Collider stays off while waiting in the basket so it does not collide before
                 // launch.
                 collider.enabled = false;
-            }
 
-            // Rebound and combo scoring restart for each newly selected projectile.
-            hasTouchTheGround = false;
-            rebounds = 0;
-            combo = 0;
-            ScoringManager.ResetCombo();
-            ScoringManager.ResetRebound();
+                // Rebound and combo scoring restart for each newly selected projectile.
+                hasTouchTheGround = false;
+                rebounds = 0;
+                combo = 0;
+                ScoringManager.ResetCombo();
+                ScoringManager.ResetRebound();
+            }
         }
 
         if(!_silent)

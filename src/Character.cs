@@ -208,7 +208,7 @@ public abstract class Character : GameEntity
                 // hit may have switched to DIYING, and the Death clip must not be overridden.
                 if (state != State.DIYING) {
                     //is it more than our got up height
-                    if (fallHeight > 128)
+                    if (fallHeight > fallMinimumHeightForUpAnimation)
                     {
                         state = State.UP;
                         anim.Play("Up");

@@ -17,7 +17,7 @@ public class LampOil : SavableObject
 			// The patch is placed at the first contact point with z forced to 0, on the gameplay
 			// plane.
 			Vector3 oilPos = new Vector3(collision.contacts[0].point.x,collision.contacts[0].point.y,0);
-			Instantiate(oilZonePrefab,oilPos,new Quaternion(0,0,0,0));
+			Instantiate(oilZonePrefab,oilPos,Quaternion.identity);
 			Destroy(gameObject);
 		}
 	}

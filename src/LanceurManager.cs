@@ -180,7 +180,7 @@ public class LanceurManager : MonoBehaviour
 		if (ld.projectileThoraxCount > 0) {
 			projectileType = BaseProjectile.Type.Thorax;
 		}
-		if (projectileType == BaseProjectile.Type.Brain) {
+		if (projectileType == BaseProjectile.Type.Brain && ld.projectileBrainCount <= 0) {
 			return null;
 		}
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 
@@ -223,8 +224,8 @@ public class Level : ScriptableObject
     }
 
     /// <summary>
-    /// Returns null for unsupported types, and also for null input after logging. Values use
-    /// ToString, so they follow the current culture.
+    /// Returns null for unsupported types, and also for null input after logging. Floats are written
+    /// in the invariant culture, so the asset reads the same on every machine.
     /// </summary>
     static GenericData MakeGenericData(object val)
     {
@@ -237,7 +238,7 @@ public class Level : ScriptableObject
         else if (val is float)
         {
             g.type = "float";
-            g.val = val.ToString();
+            g.val = ((float)val).ToString(CultureInfo.InvariantCulture);
         }
         else if (val is string)
         {
@@ -301,8 +302,8 @@ public class Level : ScriptableObject
         }
         else if (data.type == "float")
         {
-            // Parsing uses the current culture, like the ToString that stored it.
-            return float.Parse(data.val);
+            // Parsing uses the invariant culture, like the ToString that stored it.
+            return float.Parse(data.val, CultureInfo.InvariantCulture);
         }
         else if (data.type == "string")
         {

@@ -128,12 +128,12 @@ public class LevelInstance : MonoBehaviour
         // Determine medal obtained
         LevelData ld = levelData;
         int[] scoreGoals = { ld.scoreGoal0, ld.scoreGoal1, ld.scoreGoal2 };
-        int medalLevel;
-        for (medalLevel = 0; medalLevel < 3; medalLevel++)
+        int medalLevel = 3;
+        for (int i = 0; i < 3; i++)
         {
-            if (ScoringManager.currentScore >= scoreGoals[medalLevel])
+            if (ScoringManager.currentScore >= scoreGoals[i])
             {
-                break;
+                medalLevel--;
             }
         }
 		gameInstance.playerData.UpdateLevelsScores(gameInstance.currentLevelIndex, ScoringManager.currentScore
@@ -192,7 +192,12 @@ public class LevelInstance : MonoBehaviour
             count--;     
          }
 		
-		// Checked again after the last wait, so a win during the final second still beats defeat.
+		// Checked again after the last wait, so a stop or a win during the final second still beats
+		// defeat.
+		if(!countdownStarted)
+		{
+			yield break;
+		}
 		if(this.hasWon)
 		{
 			StopCountdown();

@@ -12,8 +12,8 @@ public class Priest : Ennemy {
 	protected override void DoUpdate() {
 		base.DoUpdate();
 		
-		// Always false at this point, so the attack ends in IDLE.
-		this.wasWalking = false;
+		// Kept through the attack, so the attack ends the way it began.
+		if (state != Character.State.ATTACK) this.wasWalking = state == Character.State.WALK;
 
 		if (state == Character.State.IDLE || state == Character.State.WALK || state == Character.State.ATTACK) {
 			Zombie[] zombies = GameManager.GetAllZombiesArray();

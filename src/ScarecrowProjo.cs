@@ -35,7 +35,7 @@ public class ScarecrowProjo : EyeProjo {
                     {
                         enemy.afraid(this);
                     }
-                    else if (enemy.state == Character.State.AFRAID)
+                    else if (enemy.state == Character.State.AFRAID && enemy.afraidProjectile == this)
                     {
                         enemy.state = Character.State.IDLE;
                     }

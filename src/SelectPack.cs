@@ -287,7 +287,7 @@ public class SelectPack : MonoBehaviour {
 		this.gameObject.active = _activate;
 		this.setPacksTextures(_activate);
 		string packName = GameManager.GetGameInstance().currentSelectedPackName;
-		if(packName != "")
+		if(_activate && packName != "")
 		{
 			this.StartCoroutine(ZoomOnPack(packName, true));
 		}

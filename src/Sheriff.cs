@@ -25,7 +25,8 @@ public class Sheriff : Ennemy {
 	protected override void DoUpdate() {
 		base.DoUpdate();
 		
-		wasWalking = false;
+		// Kept through the attack, so the attack ends the way it began.
+		if (state != Character.State.ATTACK) wasWalking = state == Character.State.WALK;
 		
 		// Shoots only while idle or walking, so one attack animation cannot be restarted mid-shot.
 		if (state == Character.State.IDLE || state == Character.State.WALK) {

@@ -44,6 +44,23 @@ public class CoreTests : GameTest
 	}
 
 	[Fact]
+	public void ALevelsDecimalsReadTheSameUnderAnyLocale()
+	{
+		Game.currentLevelPack.levels[0].variables.Find(g => g.key == "Lanceur.y").val = "120.5";
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			PlayLevel(0);
+			Assert.Equal(120.5f, GameObject.Find("Lanceur").transform.position.y);
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	[Fact]
 	public void ALevelStartsPausedForHalfASecondThenItsTutorialSlidesInAndAClickDismissesIt()
 	{
 		Game.LaunchGame();

@@ -69,6 +69,15 @@ public class GameTests : GameTest
 	}
 
 	[Fact]
+	public void WhenOnlyTheBrainIsLeftItLoads()
+	{
+		PlayLevel(2);
+		for (int shot = 0; shot < 5; shot++) Do("drag panier 0 -30", "wait 1.5");
+		Assert.IsType<FireBallProjo>(Launcher.CurrentProjectile);
+		Assert.Equal(LanceurManager.State.WAIT, Launcher.CurrentState);
+	}
+
+	[Fact]
 	public void ALandedEyeHypnotizesThoseInRangeUntilItExpires()
 	{
 		PlayLevel(0);
@@ -274,6 +283,22 @@ public class GameTests : GameTest
 	}
 
 	[Fact]
+	public void AWalkingSheriffOrPriestWalksOnOnceHisAttackEnds()
+	{
+		PlayLevel(1);
+		foreach (Ennemy walker in new Ennemy[] { One<Sheriff>(), One<Priest>() })
+		{
+			float x = walker.transform.position.x;
+			walker.wayPoints = new[] { Spawn<WayPoint>("WayPoint", x + 100, 0), Spawn<WayPoint>("WayPoint", x + 50, 0) };
+			Host.Frame();
+			Spawn<Zombie>("Zombie", x + 40, 32);
+			for (int i = 0; i < 100 && walker.state != Character.State.ATTACK; i++) Host.Frame();
+			for (int i = 0; i < 100 && walker.state == Character.State.ATTACK; i++) Host.Frame();
+			Assert.Equal(Character.State.WALK, walker.state);
+		}
+	}
+
+	[Fact]
 	public void ThePriestTurnsZombiesBackIntoPeople()
 	{
 		PlayLevel(1);
@@ -374,6 +399,16 @@ public class GameTests : GameTest
 	}
 
 	[Fact]
+	public void EachScoreGoalMetLightsAStarWhateverTheGoalsOrder()
+	{
+		PlayLevel(1);
+		One<LevelData>().scoreGoal0 = 1500;
+		One<LevelData>().scoreGoal2 = 4000;
+		Do("key N", "wait 6");
+		Assert.Equal(2, Game.playerData.levelStars[1]);
+	}
+
+	[Fact]
 	public void TheLastLevelWonShowsTheEndingAndGoesToTheCredits()
 	{
 		PlayLevel(2);
@@ -398,6 +433,16 @@ public class GameTests : GameTest
 		Assert.DoesNotContain("CountdownLabel", screen);
 		Assert.Contains("failure", screen);
 		Assert.All(All<Peon>(), p => Assert.Equal(Character.State.VICTORY, p.state));
+	}
+
+	[Fact]
+	public void ARetryInTheCountdownsLastSecondIsNotLost()
+	{
+		PlayLevel(0);
+		for (int shot = 0; shot < 5; shot++) Do("drag panier 0 -30", "wait 1.5");
+		Assert.Contains("CountdownLabel \"1\"", Do("wait 8.5", "screen"));
+		Do("click PauseButton", "click RetryButton", "wait 2");
+		Assert.DoesNotContain("FinishedMenu", Do("screen"));
 	}
 
 	[Fact]

@@ -69,6 +69,16 @@ public class PhysicsTests : GameTest
 	}
 
 	[Fact]
+	public void ChoosingAnotherProjectileWhileAShotFliesKeepsItsBounces()
+	{
+		PlayLevel(0);
+		Spawn<Peon>("Peon", 500, 32);
+		Shoot("Skull", new Vector3(400, 0, 0), 0.5f);
+		Do("wait 0.56", "click EyeButton", "wait 0.5");
+		Assert.Contains("ScoreLabel \"700\"", Do("screen"));
+	}
+
+	[Fact]
 	public void AWalkingZombieThatReachesAPeonBitesItIntoAZombie()
 	{
 		PlayLevel(0);
