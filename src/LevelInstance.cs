@@ -260,6 +260,8 @@ public class LevelInstance : MonoBehaviour
 	void DoRetry()
 	{
 		Time.timeScale = 1f;
+		// The old attempt's countdown and victory end here, so they reach no new attempt.
+		StopAllCoroutines();
 		StopCountdown();
 
         // Hide Menus

@@ -221,6 +221,7 @@ namespace UnityEngine
 		[NonSerialized] internal bool awoken, started;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
+		public void StopAllCoroutines() { Host.StopCoroutines(this); }
 	}
 
 	public class YieldInstruction { }

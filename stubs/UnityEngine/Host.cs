@@ -249,6 +249,11 @@ namespace UnityEngine
 			return co;
 		}
 
+		internal static void StopCoroutines(MonoBehaviour owner)
+		{
+			coroutines.ForEach(co => { if (co.owner == owner) co.done = true; });
+		}
+
 		static void Step(Coroutine co)
 		{
 			try

@@ -436,13 +436,17 @@ public class GameTests : GameTest
 	}
 
 	[Fact]
-	public void ARetryInTheCountdownsLastSecondIsNotLost()
+	public void ARetryInTheCountdownsLastSecondOrTheVictorysTallyIsNotLost()
 	{
 		PlayLevel(0);
 		for (int shot = 0; shot < 5; shot++) Do("drag panier 0 -30", "wait 1.5");
 		Assert.Contains("CountdownLabel \"1\"", Do("wait 8.5", "screen"));
 		Do("click PauseButton", "click RetryButton", "wait 2");
 		Assert.DoesNotContain("FinishedMenu", Do("screen"));
+		Do("click Tuto", "wait 1.1", "key N", "wait 0.7", "click PauseButton", "click RetryButton", "wait 4");
+		string screen = Do("screen");
+		Assert.DoesNotContain("FinishedMenu", screen);
+		Assert.Contains("ScoreLabel \"0\"", screen);
 	}
 
 	[Fact]
