@@ -192,12 +192,7 @@ public class LevelInstance : MonoBehaviour
             count--;     
          }
 		
-		// Checked again after the last wait, so a stop or a win during the final second still beats
-		// defeat.
-		if(!countdownStarted)
-		{
-			yield break;
-		}
+		// Checked again after the last wait, so a win during the final second still beats defeat.
 		if(this.hasWon)
 		{
 			StopCountdown();
