@@ -35,7 +35,7 @@ public abstract class BaseProjectile : MonoBehaviour
     public void AttachToPanier()
     {
         // From game manager ?
-        LanceurManager lanceur = (LanceurManager)GameObject.Find("LanceurManager").GetComponent<LanceurManager>();
+        LanceurManager lanceur = GameObject.Find("LanceurManager").GetComponent<LanceurManager>();
         transform.position = lanceur.Panier.transform.position;
     }
 
@@ -47,7 +47,7 @@ public abstract class BaseProjectile : MonoBehaviour
     public virtual void LaunchProjectile()
     {
         // From game manager ?
-        LanceurManager lanceur = (LanceurManager)GameObject.Find("LanceurManager").GetComponent<LanceurManager>();
+        LanceurManager lanceur = GameObject.Find("LanceurManager").GetComponent<LanceurManager>();
         // Launch starts from the basket's rest position, not its current dragged position.
         transform.position = lanceur.Panier.InitialPositionOfPanier;
         
@@ -73,7 +73,7 @@ public abstract class BaseProjectile : MonoBehaviour
     internal void SetCurrentProjectile(bool _silent)
     {
         // From game manager ?
-        LanceurManager lanceur = (LanceurManager)GameObject.Find("LanceurManager").GetComponent<LanceurManager>();
+        LanceurManager lanceur = GameObject.Find("LanceurManager").GetComponent<LanceurManager>();
 
        // Resets drag so the projectile flies unslowed after launch.
        rigidbody.drag = 0.0f;

@@ -12,7 +12,7 @@ public class DrawBridge : SavableObject {
 	private void initBridgeSize() {
 		// The bridge scale uses 64 as its base length, so the default size of 128 doubles it.
 		this.transform.FindChild("bridge").localScale = new Vector3(size/64, 1, 1);
-		this.transform.FindChild("bridge").localPosition = new Vector3(0, 13+size, (float)0.1);
+		this.transform.FindChild("bridge").localPosition = new Vector3(0, 13+size, 0.1f);
 		this.transform.FindChild("bridge").GetComponent<HingeJoint>().anchor = new Vector3(-64, 0, 0);
 	}
 	

@@ -32,7 +32,7 @@ public class FireBallProjo : BaseProjectile {
     {
 		this.state = State.LANDED;
 		this.anim.Play("Wait");
-        BurnableObject burnable = collision.gameObject.GetComponent<BurnableObject>() as BurnableObject;
+        BurnableObject burnable = collision.gameObject.GetComponent<BurnableObject>();
         // Objects that cannot burn, or are already burning, are not lit again.
         if (burnable != null && burnable.CanBurn && !burnable.IsBurning)
         {

@@ -86,7 +86,7 @@ public class PlayerData
                 this.levelsStates[0] = LockState.Open;
             else
                 //Other levels are unlocked if in saved datas
-                this.levelsStates[i] = (LockState) (PlayerPrefs.GetInt("Level" + i + "Locked", 1) == 1 ? LockState.Locked : LockState.Open);
+                this.levelsStates[i] = PlayerPrefs.GetInt("Level" + i + "Locked", 1) == 1 ? LockState.Locked : LockState.Open;
 
             // Load scores and stars for each level
             this.levelsScores[i].score1 = PlayerPrefs.GetInt("Level" + i + "Score1", 0);
@@ -122,7 +122,7 @@ public class PlayerData
         for (int i = 1; i < 9; i++)
         {
             //Other packs are unlocked if in saved datas
-            this.packsStates[i] = (LockState)(PlayerPrefs.GetInt("Pack" + i + "Locked", 1) == 1 ? LockState.Locked : LockState.Open);
+            this.packsStates[i] = PlayerPrefs.GetInt("Pack" + i + "Locked", 1) == 1 ? LockState.Locked : LockState.Open;
         }
 
         // Load options

@@ -56,11 +56,11 @@ public class Rope : SavableObject {
 		
 		// Both the rope and the target are welded to the same pivot rigidbody, which ties them
 		// together.
-		jointPoint = gameObject.AddComponent<FixedJoint>() as FixedJoint;;
+		jointPoint = gameObject.AddComponent<FixedJoint>();
 		
 		jointPoint.connectedBody = pivotPoint.rigidbody;
 		
-		jointPoint = target.AddComponent<FixedJoint>() as FixedJoint;
+		jointPoint = target.AddComponent<FixedJoint>();
 		jointPoint.connectedBody = pivotPoint.rigidbody;
 
 		
@@ -98,7 +98,7 @@ public class Rope : SavableObject {
 				Physics.IgnoreCollision(newRope.collider, target1.collider);
 				newRope.transform.localScale = newScale;
 		
-				FixedJoint newFixedJoint  = newRope.AddComponent<FixedJoint>() as FixedJoint;
+				FixedJoint newFixedJoint  = newRope.AddComponent<FixedJoint>();
 				newFixedJoint.connectedBody = newRope.transform.FindChild("PivotPoint1").rigidbody;
 				
 				newFixedJoint  = fixedJoint1;
@@ -118,7 +118,7 @@ public class Rope : SavableObject {
 				Physics.IgnoreCollision(newRope.collider, target2.collider);
 				newRope.transform.localScale = newScale;
 		
-				FixedJoint newFixedJoint  = newRope.AddComponent<FixedJoint>() as FixedJoint;
+				FixedJoint newFixedJoint  = newRope.AddComponent<FixedJoint>();
 				newFixedJoint.connectedBody = newRope.transform.FindChild("PivotPoint2").rigidbody;
 				
 				newFixedJoint  = fixedJoint2;
