@@ -309,9 +309,8 @@ public class SelectPack : MonoBehaviour {
 				int spriteId;
 				
 				string spriteName = "UI_pack" + (index+1);
-				// State 0 is treated as locked: that pack uses the "_lock" sprite and cannot be
-				// clicked.
-				if((int)playerData.packsStates[index] == 0)
+				// A locked pack uses the "_lock" sprite and cannot be clicked.
+				if(playerData.packsStates[index] == PlayerData.LockState.Locked)
 				{
 					spriteName += "_lock";
 					spriteId = tmpPackSprite.GetSpriteIdByName(spriteName);
