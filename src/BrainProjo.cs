@@ -20,7 +20,7 @@ public class BrainProjo : BaseProjectile
     {
         Vector3 pos = transform.position;
         // Mine is placed one unit further along z so it sits behind the projectile.
-        GameObject go = (GameObject)Instantiate(minePrefab, pos + Vector3.forward , Quaternion.identity);
+        Instantiate(minePrefab, pos + Vector3.forward , Quaternion.identity);
 
         // Moved far off-screen instead of destroyed, so OnStopped can keep firing and spawn more
         // mines.

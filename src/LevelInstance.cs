@@ -126,8 +126,7 @@ public class LevelInstance : MonoBehaviour
 		GameInstance gameInstance = GameManager.GetGameInstance();
 
         // Determine medal obtained
-        LevelData ld = levelData;
-        int[] scoreGoals = { ld.scoreGoal0, ld.scoreGoal1, ld.scoreGoal2 };
+        int[] scoreGoals = { levelData.scoreGoal0, levelData.scoreGoal1, levelData.scoreGoal2 };
         int medalLevel = 3;
         for (int i = 0; i < 3; i++)
         {
@@ -428,6 +427,6 @@ public class LevelInstance : MonoBehaviour
 	static void Create()
     {
         GameObject gameObject = new GameObject("LevelInstance");
-        LevelInstance levelInstance = gameObject.AddComponent<LevelInstance>();
+        gameObject.AddComponent<LevelInstance>();
     }
 }
