@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class GameManager {
 	public static Ennemy[] GetAliveEnnemiesArray() {
-		// Finds every Ennemy object found by FindObjectsOfType.
+		// Every active Ennemy in the scene.
 		return Object.FindObjectsOfType(typeof(Ennemy)) as Ennemy[];
 	}
 

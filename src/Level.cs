@@ -87,11 +87,11 @@ public class Level : ScriptableObject
             go.transform.localRotation = lo.rotation;
             go.transform.localScale = lo.scale;
 
-            SavableObject sable = go.GetComponent<SavableObject>();
+            SavableObject savable = go.GetComponent<SavableObject>();
             if (lo.entityValues != null)
             {
                 // The ID map built above lets saved references to other level objects be rebuilt.
-                sable.UnserializeValues(lo.entityValues, refDict);
+                savable.UnserializeValues(lo.entityValues, refDict);
             }
         }
 
