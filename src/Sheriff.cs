@@ -48,7 +48,7 @@ public class Sheriff : Ennemy {
 			if(projectile != null) {
 				float dist = Vector3.Distance(transform.position, projectile.transform.position); 
 				// A projectile in range is shot down and the combo and rebound counters are reset.
-				if(dist < shootRange && projectile != null) {
+				if(dist < shootRange) {
 					Shoot(projectile.gameObject);
 					projectile.removeInfectedFeedback();
 					GameManager.GetCameraManager().ShowGamefield();

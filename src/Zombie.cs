@@ -112,8 +112,7 @@ public class Zombie : Character {
 		if (attackTarget != null) {
 			if(attackTarget.state != Character.State.REVIVED)
 			{
-				if(attackTarget.state != Character.State.REVIVED)
-					attackTarget.infectionType = Character.InfectionType.ATTACK;
+				attackTarget.infectionType = Character.InfectionType.ATTACK;
 				// The score is bittenQuantityScore times the infection type's value halved with
 				// integer division.
 				GameManager.GetLevelInstance().inGameMenu.setScoreFeedback(attackTarget.transform.position + Vector3.up * 50 + Vector3.back * 0.1f, ""+GameInstance.GetInstance().GetScoringSetting().bittenQuantityScore * (int)attackTarget.infectionType / 2, Color.green);
